@@ -1,0 +1,9 @@
+using System;
+
+namespace dravafen.hand.interfaces.eventargs
+{
+    public class StringEventArgs : EventArgs
+    {
+        public string Value { get; set; }
+    }
+}

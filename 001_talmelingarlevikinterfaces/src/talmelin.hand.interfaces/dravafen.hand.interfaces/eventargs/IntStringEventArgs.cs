@@ -1,0 +1,10 @@
+using System;
+
+namespace dravafen.hand.interfaces.eventargs
+{
+    public class IntStringEventArgs : EventArgs
+    {
+        public int Id { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace dravafen.hand.interfaces.eventargs
+{
+    public class NullEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using dravafen.hand.interfaces;
+using dravafen.hand.common;
+using dravafen.hand.enums;
+using log4net;
+using System;
+using System.Management;
+using System.Threading.Tasks;
+using Func = EdgeJs.Func;
+using dravafen.firmware.firmwarelib;
+
+namespace dravafen.hand.sharedlibraryconnector
+{
+    public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
+    {
+        public async Task<dynamic> GetIdleGripReturnEnabled()
+        {
+            dynamic res = await libInstance.getIdleGripReturnEnabled(null);
+            return res;
+        }
+
+
+
+        public async Task<dynamic> GetGlobalGripFlags()
+        {
+            dynamic res = await libInstance.getGlobalGripFlags2(null);
+            return res;
+        }
+
+        public async Task<dynamic> GetGlobalGripFlags2()
+        {
+            dynamic res = await libInstance.getGlobalGripFlags3(null);
+            return res;
+        }
+
+    }
+}

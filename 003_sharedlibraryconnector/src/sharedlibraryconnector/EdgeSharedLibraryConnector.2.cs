@@ -1,0 +1,34 @@
+using System;
+using System.Dynamic;
+using System.Threading.Tasks;
+using dravafen.hand.firmware;
+
+using EdgeJs;
+using log4net;
+
+namespace dravafen.hand.sharedlibraryconnector
+{
+    public partial class EdgeSharedLibraryConnector : dravafen.hand.interfaces.ISharedLibraryInterface
+    {
+        async Task<object> getSensorSelect6(int bId)
+        {
+            var result = await libInstance.getSensorSelect6(null);           
+
+            return result;
+        }
+
+        async Task<object> getSensorSelect7(int bId)
+        {
+            var result = await libInstance.getSensorSelect7(null);
+
+            return result;
+        }
+
+        async Task<object> getSensorSelect8(int bId)
+        {
+            var result = await libInstance.getSensorSelect8(null);
+
+            return result;
+        }
+    }
+}

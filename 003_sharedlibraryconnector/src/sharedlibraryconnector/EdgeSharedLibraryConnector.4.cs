@@ -1,0 +1,38 @@
+namespace dravafen.hand.sharedlibraryconnector
+{
+    using dravafen.hand.interfaces;
+    using System;
+    using System.Threading.Tasks;
+
+    public class EdgeSharedLibraryConnector : ISharedLibraryInterface
+    {
+        #region Fields
+
+        /// <summary>
+        /// actual shared instance.
+        /// </summary>
+        private dynamic libInstance;
+        #endregion Fields
+
+        #region Public Methods
+
+        /// <inheritdoc />
+        public async Task<dynamic> isBatteryWarningThresholdSupported()
+        {
+            return await this.libInstance.getBatteryWarningThreshold(null);
+        }
+
+        /// <inheritdoc />
+        public async Task<dynamic> isSoftPincerOverrideForceSupported()
+        {
+            return await this.libInstance.getSoftPincerOverrideForce(null);
+        }
+
+        /// <inheritdoc />
+        public async Task<dynamic> isFutureSpeakerVolumeSupported()
+        {
+            return await this.libInstance.getFutureSpeakerVolume(null);
+        }
+        #endregion Public Methods
+    }
+}

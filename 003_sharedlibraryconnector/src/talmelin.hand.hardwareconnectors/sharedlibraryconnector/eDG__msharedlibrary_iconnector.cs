@@ -1,0 +1,27 @@
+using EdgeJs;
+using dravafen.hand.interfaces;
+using System;
+using System.Collections.Concurrent;
+using System.Threading.Tasks;
+
+namespace dravafen.hand.sharedlibraryconnector
+{
+    public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
+    {
+
+        public async Task<object>  openSaturationThreshold(double value)
+        {
+            return await this.libInstance.getOpenSaturationThreshold(null);
+        }
+
+        public async Task<object> setCloseGain(double gain)
+        {
+            return await this.libInstance.getCloseGain(null);
+        }
+
+        public async Task<object> setOpenGain(double gain)
+        {
+            return await this.libInstance.getOpenGain(null);
+        }
+    }
+}
