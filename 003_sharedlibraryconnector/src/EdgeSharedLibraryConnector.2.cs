@@ -13,19 +13,19 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        private async Task<object> getGlobalIdleReturnTimer()
+        public async Task<object> getGlobalIdleReturnTimer()
         {
             object result = await libInstance.getGlobalIdleReturnTimer(null);
             return result;
         }
 
-        private async Task<object> getCPUTemperatureThreshold()
+        public async Task<object> getCPUTemperatureThreshold()
         {
             object result = await libInstance.getCPUTemperatureThreshold(null);
             return result;
         }
 
-        private async Task<object> getCPUHumidityThreshold()
+        public async Task<object> getCPUHumidityThreshold()
         {
             object result = await libInstance.getCPUHumidityThreshold(null);
             return result;

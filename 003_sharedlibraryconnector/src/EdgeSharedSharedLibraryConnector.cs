@@ -113,186 +113,66 @@ namespace dravafen.hand.sharedlibraryconnector
 
 
 
-        public async Task<dynamic> getSensorCount()
-        {
-            var outputWrapper = await libInstance.getSensorCount();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getOneSensorMode()
-        {
-            var outputWrapper = await libInstance.getOneSensorMode();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getOneSensorRegripTimer()
-        {
-            var outputWrapper = await libInstance.getOneSensorRegripTimer();
-            return outputWrapper.__wrapped;
-        }
-
-
-
         public async Task<dynamic> getOneSensorAutoRevert()
         {
-            var outputWrapper = await libInstance.getOneSensorAutoRevert();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getOneSensorAutoRevert(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getFineControlFlag1()
         {
-            var outputWrapper = await libInstance.getFineControlFlag1();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getFineControlFlag1(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getFineControlFlag2()
         {
-            var outputWrapper = await libInstance.getFineControlFlag2();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag3()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag3();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag4()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag4();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag5()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag5();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag6()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag6();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag7()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag7();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getFineControlFlag8()
-        {
-            var outputWrapper = await libInstance.getFineControlFlag8();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getHoldOpenPeriod()
-        {
-            var outputWrapper = await libInstance.getHoldOpenPeriod();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getDoublePulsePeriod()
-        {
-            var outputWrapper = await libInstance.getDoublePulsePeriod();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getLongCoContraction()
-        {
-            var outputWrapper = await libInstance.getLongCoContraction();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getFineControlFlag2(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getLongHoldOpen()
         {
-            var outputWrapper = await libInstance.getLongHoldOpen();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getLongHoldOpen(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getCoContractionPeriod()
         {
-            var outputWrapper = await libInstance.getCoContractionPeriod();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getCoContractionPeriod(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getAntiSlipDeadZone()
         {
-            var outputWrapper = await libInstance.getAntiSlipDeadZone();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getAntiSlipPulsePeriod()
-        {
-            var outputWrapper = await libInstance.getAntiSlipPulsePeriod();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getAntiSlipPulseCurrent()
-        {
-            var outputWrapper = await libInstance.getAntiSlipPulseCurrent();
-            return outputWrapper.__wrapped;
-        }
-
-
-
-        public async Task<dynamic> getMouseSensorForLeftClick1()
-        {
-            var outputWrapper = await libInstance.getMouseSensorForLeftClick1();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getAntiSlipDeadZone(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getMouseSensorForLeftClick2()
         {
-            var outputWrapper = await libInstance.getMouseSensorForLeftClick2();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getMouseSensorForLeftClick2(null);
+            return outputWrapper;
         }
 
 
 
         public async Task<dynamic> getMouseSensorForLeftClick3()
         {
-            var outputWrapper = await libInstance.getMouseSensorForLeftClick3();
-            return outputWrapper.__wrapped;
+            var outputWrapper = await libInstance.getMouseSensorForLeftClick3(null);
+            return outputWrapper;
         }
 
     }

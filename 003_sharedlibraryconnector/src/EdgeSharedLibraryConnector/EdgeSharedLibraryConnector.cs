@@ -5,8 +5,6 @@ using EdgeJs;
 using dravafen.hand.interfaces;
 using dravafen.hand.interfaces.eventargs;
 using dravafen.hand.interfaces.interfacemodels;
-using dravafen.hand.sharedlibraryconnector.dummy.BLE;
-using dravafen.hand.sharedlibraryconnector.dummy.Grips;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

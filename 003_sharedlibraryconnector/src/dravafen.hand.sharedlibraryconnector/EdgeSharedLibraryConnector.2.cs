@@ -4,26 +4,24 @@ using EdgeJs;
 using log4net;
 using dravafen.hand.interfaces;
 using System.Management;
-using dravafen.hand.constant;
-using dravafen.hand.model;
 using dravafen.hand.firmware;
 
 namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        async Task<string> getHardwareVersion()
+        public async Task<string> getHardwareVersion()
         {
             return (await libInstance.getHardwareVersion(null)).ToString();
         }
 
-        async Task<string> getProductID()
+        public async Task<string> getProductID()
         {
             object productId = await libInstance.getProductID(null);
             return productId.ToString();
         }
 
-        async Task<string> getMotorController1Version()
+        public async Task<string> getMotorController1Version()
         {
            return (await libInstance.getMotorController1Version(null)).ToString();
         }

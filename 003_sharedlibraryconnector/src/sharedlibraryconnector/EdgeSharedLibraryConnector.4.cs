@@ -4,16 +4,8 @@ namespace dravafen.hand.sharedlibraryconnector
     using System;
     using System.Threading.Tasks;
 
-    public class EdgeSharedLibraryConnector : ISharedLibraryInterface
+    public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        #region Fields
-
-        /// <summary>
-        /// actual shared instance.
-        /// </summary>
-        private dynamic libInstance;
-        #endregion Fields
-
         #region Public Methods
 
         /// <inheritdoc />

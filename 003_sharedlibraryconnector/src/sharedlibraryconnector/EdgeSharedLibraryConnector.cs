@@ -3,7 +3,6 @@ using System.Dynamic;
 using EdgeJs;
 using System.Management;
 using System.Threading.Tasks;
-using dravafen.hand.Firmware.Types;
 
 #pragma warning disable CS1998, CS8632, CS1591, CS8625, CS0067, CS0414
 
@@ -59,142 +58,72 @@ public partial class EdgeSharedLibraryConnector : dravafen.hand.interfaces.IShar
 
     /* methods */
     public async Task<string> getFirmwareVersion() {
-            var result = await libInstance.getFirmwareVersion();
-            return result;
-    }
-
-    public async Task<string> getHardwareVersion() {
-            var result = await libInstance.getHardwareVersion();
-            return result;
-    }
-
-    public async Task<string> getProductID() {
-            var result = await libInstance.getProductID();
-            return result;
-    }
-
-    public async Task<string> getMotorController1Version() {
-            var result = await libInstance.getMotorController1Version();
-            return result;
-    }
-
-    public async Task<string> getMotorController2Version() {
-            var result = await libInstance.getMotorController2Version();
-            return result;
-    }
-
-    public async Task<string> getMotorController3Version() {
-            var result = await libInstance.getMotorController3Version();
-            return result;
-    }
-
-    public async Task<string> getMotorController4Version() {
-            var result = await libInstance.getMotorController4Version();
+            var result = await libInstance.getFirmwareVersion(null);
             return result;
     }
 
     public async Task<string> getUpgradeStatus() {
-            var result = await libInstance.getUpgradeStatus();
+            var result = await libInstance.getUpgradeStatus(null);
             return result;
     }
 
     public async Task<string> getUpTime() {
-            var result = await libInstance.getUpTime();
+            var result = await libInstance.getUpTime(null);
             return result;
     }
 
     public async Task<string> getCPUTemperature() {
-            var result = await libInstance.getCPUTemperature();
+            var result = await libInstance.getCPUTemperature(null);
             return result;
     }
 
     public async Task<string> getCPUHumidity() {
-            var result = await libInstance.getCPUHumidity();
+            var result = await libInstance.getCPUHumidity(null);
             return result;
     }
 
     public async Task<string> getAlarmLog1() {
-            var result = await libInstance.getAlarmLog1();
-            return result;
-    }
-
-    public async Task<string> getAlarmLog2() {
-            var result = await libInstance.getAlarmLog2();
-            return result;
-    }
-
-    public async Task<string> getAlarmLog3() {
-            var result = await libInstance.getAlarmLog3();
-            return result;
-    }
-
-    public async Task<string> getAlarmLog4() {
-            var result = await libInstance.getAlarmLog4();
+            var result = await libInstance.getAlarmLog1(null);
             return result;
     }
 
     public async Task<string> getAlarmLog5() {
-            var result = await libInstance.getAlarmLog5();
+            var result = await libInstance.getAlarmLog5(null);
             return result;
     }
 
     public async Task<string> getAlarmLog6() {
-            var result = await libInstance.getAlarmLog6();
+            var result = await libInstance.getAlarmLog6(null);
             return result;
     }
 
     public async Task<string> getSerialCode() {
-            var result = await libInstance.getSerialCode();
+            var result = await libInstance.getSerialCode(null);
             return result;
     }
 
     public async Task<string> getStoredConfigValid() {
-            var result = await libInstance.getStoredConfigValid();
+            var result = await libInstance.getStoredConfigValid(null);
             return result;
     }
 
     public async Task<string> getIndexCloseCounter() {
-            var result = await libInstance.getIndexCloseCounter();
+            var result = await libInstance.getIndexCloseCounter(null);
             return result;
     }
 
     public async Task<string> getMiddleCloseCounter() {
-            var result = await libInstance.getMiddleCloseCounter();
+            var result = await libInstance.getMiddleCloseCounter(null);
             return result;
     }
 
     public async Task<string> getRingCloseCounter() {
-            var result = await libInstance.getRingCloseCounter();
+            var result = await libInstance.getRingCloseCounter(null);
             return result;
     }
 
     public async Task<string> getPinkyCloseCounter() {
-            var result = await libInstance.getPinkyCloseCounter();
-            return result;
-    }
-
-    public async Task<string> getThumbCloseCounter() {
-            var result = await libInstance.getThumbCloseCounter();
-            return result;
-    }
-
-    public async Task<string> getThumbToRotationCounter() {
-            var result = await libInstance.getThumbToRotationCounter();
-            return result;
-    }
-
-    public async Task<string> getWristRotationCounter() {
-            var result = await libInstance.getWristRotationCounter();
-            return result;
-    }
-
-    public async Task<string> getWristFlexionCounter() {
-            var result = await libInstance.getWristFlexionCounter();
-            return result;
-    }
-
-    public async Task<string> getPowerCycleCounter() {
-            var result = await libInstance.getPowerCycleCounter();
+            var result = await libInstance.getPinkyCloseCounter(null);
             return result;
     }
 

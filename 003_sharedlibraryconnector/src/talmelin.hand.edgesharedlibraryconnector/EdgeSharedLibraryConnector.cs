@@ -4,7 +4,6 @@ using System;
 using System.Management;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using talmelin.hand.lecore;
 using log4net;
 using log4net.Core;
 

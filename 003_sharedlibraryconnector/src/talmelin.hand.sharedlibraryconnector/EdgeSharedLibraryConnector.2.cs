@@ -3,16 +3,9 @@ using System;
 using System.Threading.Tasks;
 using dravafen.hand.interfaces;
 using dravafen.hand.firmware;
-using dravafen.hand.structures;
-using dravafen.hand.sharedlibraryconnector.Tasks;
 using System.IO.Ports;
 using System.Media;
 using System.Security.Policy;
-using System.Windows.Forms;
-using dravafen.hand.store;
-using static dravafen.hand.structures.ABBZ_2505_01;
-using dravafen.hand.util;
-using dravafen.hand.communication;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

@@ -1,12 +1,5 @@
 using EdgeJs;
-using dravafen.hand.firmware.GetExpressDataFirmwareSide;
-using dravafen.hand.firmware.MotorDistinctConnection.StaticData;
-using dravafen.hand.GlobalUtilities.Communication;
-using dravafen.hand.GlobalUtilities.Durableobjectchanges;
 using dravafen.hand.interfaces;
-using dravafen.hand.interfaces.BigEventAggregrator;
-using dravafen.hand.interfaces.MachineUpdates;
-using dravafen.hand.interfaces.ScorpiusModeltoHandlerInterfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -15,7 +8,7 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        public async void ResetToFactoryDefaults()
+        public async void ResetConfiguration()
         {
             RaiseNotification("ResettingToDefaultHeader", "ResettingToDefaultMessage", null);
             await libInstance.ResetConfiguration(null);

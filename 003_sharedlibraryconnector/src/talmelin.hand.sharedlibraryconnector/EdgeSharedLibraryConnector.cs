@@ -67,13 +67,6 @@ namespace dravafen.hand.sharedlibraryconnector
             UpgradeMessage?.Invoke(null, new StringEventArgs() { Value = message });
         }
         
-        public async Task<object> GetCurrentButtonIndex()
-        {
-            object button = await Invoke("getCurrentButtonIndex", null);
-
-            return button;
-        }
-
         public async void resetPowerCycleCounter() 
         {
             try
@@ -88,6 +81,11 @@ namespace dravafen.hand.sharedlibraryconnector
                 LogMessageWithTime("resetPowerCycleCounter(): Exception: " + e.Message);
             }
             LogMessageWithTime("resetPowerCycleCounte: Exit");
+        }
+
+        private Task<object> Invoke(string name, object arg)
+        {
+            return ((Func<object, Task<object>>)((System.Collections.Generic.IDictionary<string, object>)libInstance)[name])(arg);
         }
 
         public void LogMessageWithTime(string message)

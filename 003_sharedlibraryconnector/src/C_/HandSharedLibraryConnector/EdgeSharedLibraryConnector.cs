@@ -6,7 +6,6 @@ using log4net;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Dynamic;
-using dravafen.hand.interfaces.messagemodels;
 using System;
 using System.Security;
 using System.Security.Permissions;
@@ -15,8 +14,6 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        dynamic libInstance = null;
-
 
          /*
           -------------------------------- Handler Section --------------------------------

@@ -1,12 +1,8 @@
 using dravafen.hand.interfaces;
-using dravafen.hand.common;
-using dravafen.hand.enums;
 using log4net;
 using System;
 using System.Management;
 using System.Threading.Tasks;
-using Func = EdgeJs.Func;
-using dravafen.firmware.firmwarelib;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

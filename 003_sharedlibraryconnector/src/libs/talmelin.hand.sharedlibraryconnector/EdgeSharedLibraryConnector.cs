@@ -1,7 +1,6 @@
 using System;
 using EdgeJs;
 using System.Threading.Tasks;
-using dravafen.hand.interfaces.logictypes;
 using dravafen.hand.interfaces;
 using log4net;
 
@@ -9,7 +8,7 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector: ISharedLibraryInterface
     {
-        public async Task<object> AssignGripsToHandButtons(int buttonIndex,int slotIndex,int gripId)
+        public async Task<object> AssignGripToButton(int buttonIndex,int slotIndex,int gripId)
         {
             dynamic x = libInstance.AssignGripToButton(new
             {
@@ -38,7 +37,7 @@ namespace dravafen.hand.sharedlibraryconnector
             }
             return new { };
         }
-        public async Task<byte[]> ExportSaveInformation()
+        public async Task<byte[]> ExportConfiguration()
         {
             var x = libInstance.ExportConfiguration(null);
             return (byte[])await x;

@@ -1,4 +1,3 @@
-using dravafen.hand.doubler;
 using dravafen.hand.firmware;
 using dravafen.hand.interfaces;
 using System;

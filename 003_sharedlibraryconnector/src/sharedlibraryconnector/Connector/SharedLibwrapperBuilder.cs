@@ -30,7 +30,7 @@ namespace dravafen.hand.sharedlibraryconnector
         {
             js.AppendLine("");
 
-            using (StreamReader reader = File.OpenText(path + "\\SharedLibWrapper.js"))
+            using (StreamReader reader = File.OpenText(Path.Combine(path, "SharedLibWrapper.js")))
             {
                 js.Append(reader.ReadToEnd());
             }

@@ -15,7 +15,7 @@ namespace dravafen.hand.sharedlibraryconnector
 	{
 		
 
-		public async System.Threading.Tasks.Task<interfaces.interfacemodels.AvailableGrips> GetAvailableGripsAsync()
+		public async System.Threading.Tasks.Task<interfaces.interfacemodels.AvailableGrips> GetAvailableGrips()
 		{
 			if (Loaded)
 			{

@@ -10,13 +10,13 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        private async Task<object> DisconnectFromHand()
+        public async Task<object> DisconnectFromHand(bool wasExpected)
         {
             object result = await libInstance.DisconnectFromHand(null);
             return result;
         }
 
-        private async Task<object> ReadFromHand()
+        public async Task<object> LoadFromHand()
         {
             object result = await libInstance.LoadFromHand(null);
 
@@ -28,7 +28,7 @@ namespace dravafen.hand.sharedlibraryconnector
             return result;
         }
 
-        private async Task<object> WriteToHand()
+        public async Task<object> WriteToHand()
         {
             object result = await libInstance.WriteToHand(null);
             return result;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using EdgeJs;
-using talmelin.hand.firmware.backplanesessions;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

@@ -367,7 +367,7 @@ namespace dravafen.hand.firmware
                 CurrentState = States.EXECUTING_UPGRADE_STEP;
                 //Call avrdude
 
-                string avrdude = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "avrdude\\avrdude.exe");
+                string avrdude = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "avrdude", "avrdude.exe");
                 string arguments = "-p atmega328p -c arduino -P " + UpgradePort.PortName + " -b 4800 -D -U flash:w:\"" + Path.Combine(UpgradeTempFilePath, info.FileName) + "\":i 2>&1";
 
                 CommandExecutor ex = new CommandExecutor();

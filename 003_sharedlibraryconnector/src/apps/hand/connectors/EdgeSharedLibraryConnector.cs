@@ -1,14 +1,9 @@
 using EdgeJs;
-using dravafen.ninthdoor.client.managementpacks.interfaces;
-using dravafen.hand.sharedlibraryconnector.enums;
 using log4net;
 using System.Security.Cryptography.X509Certificates;
-using talmelin.hand.firmware.serialPortConnector;
 using System.Threading.Tasks; 
 using System;
 using System.Net.Http;
-using talmelin.hand.interfaces.SharedLibraryModels;
-using talmelin.hand.interfaces;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using EdgeJs;
 using dravafen.hand.interfaces;
-using talmelin.hand.filewriter;
-using talmelin.hand.firmware;
 
 namespace dravafen.hand.sharedlibraryconnector
 {

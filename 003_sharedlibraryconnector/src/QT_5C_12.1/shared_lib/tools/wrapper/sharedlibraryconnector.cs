@@ -24,212 +24,152 @@ namespace dravafen.hand.sharedlibraryconnector
         #region SharedLibraryInterface_get
         public async Task<Object> getDualSensorMode()
         {
-            dynamic varval = await this.libInstance.getDualSensorMode();
+            dynamic varval = await this.libInstance.getDualSensorMode(null);
             return varval;
         }
         public async Task<Object> getSwapChannelAB()
         {
-            dynamic varval = await this.libInstance.getSwapChannelAB();
+            dynamic varval = await this.libInstance.getSwapChannelAB(null);
             return varval;
         }
         public async Task<Object> getChannelAFSR()
         {
-            dynamic varval = await this.libInstance.getChannelAFSR();
+            dynamic varval = await this.libInstance.getChannelAFSR(null);
             return varval;
         }
         public async Task<Object> getChannelBFSR()
         {
-            dynamic varval = await this.libInstance.getChannelBFSR();
+            dynamic varval = await this.libInstance.getChannelBFSR(null);
             return varval;
         }
         public async Task<Object> getOpenProportionalDigitalControl()
         {
-            dynamic varval = await this.libInstance.getOpenProportionalDigitalControl();
+            dynamic varval = await this.libInstance.getOpenProportionalDigitalControl(null);
             return varval;
         }
         public async Task<Object> getCloseProportionalDigitalControl()
         {
-            dynamic varval = await this.libInstance.getCloseProportionalDigitalControl();
+            dynamic varval = await this.libInstance.getCloseProportionalDigitalControl(null);
             return varval;
         }
         public async Task<Object> getSensorSelect6()
         {
-            dynamic varval = await this.libInstance.getSensorSelect6();
+            dynamic varval = await this.libInstance.getSensorSelect6(null);
             return varval;
         }
         public async Task<Object> getSensorSelect7()
         {
-            dynamic varval = await this.libInstance.getSensorSelect7();
+            dynamic varval = await this.libInstance.getSensorSelect7(null);
             return varval;
         }
         public async Task<Object> getSensorSelect8()
         {
-            dynamic varval = await this.libInstance.getSensorSelect8();
+            dynamic varval = await this.libInstance.getSensorSelect8(null);
             return varval;
         }
         public async Task<Object> getCloseNoiseThreshold()
         {
-            dynamic varval = await this.libInstance.getCloseNoiseThreshold();
+            dynamic varval = await this.libInstance.getCloseNoiseThreshold(null);
             return varval;
         }
         public async Task<Object> getOpenNoiseThreshold()
         {
-            dynamic varval = await this.libInstance.getOpenNoiseThreshold();
+            dynamic varval = await this.libInstance.getOpenNoiseThreshold(null);
             return varval;
         }
         public async Task<Object> getCloseSaturationThreshold()
         {
-            dynamic varval = await this.libInstance.getCloseSaturationThreshold();
+            dynamic varval = await this.libInstance.getCloseSaturationThreshold(null);
             return varval;
         }
         public async Task<Object> getOpenSaturationThreshold()
         {
-            dynamic varval = await this.libInstance.getOpenSaturationThreshold();
+            dynamic varval = await this.libInstance.getOpenSaturationThreshold(null);
             return varval;
         }
         public async Task<Object> getCloseGain()
         {
-            dynamic varval = await this.libInstance.getCloseGain();
+            dynamic varval = await this.libInstance.getCloseGain(null);
             return varval;
         }
         public async Task<Object> getOpenGain()
         {
-            dynamic varval = await this.libInstance.getOpenGain();
+            dynamic varval = await this.libInstance.getOpenGain(null);
             return varval;
         }
         public async Task<Object> getCloseSmoothing()
         {
-            dynamic varval = await this.libInstance.getCloseSmoothing();
+            dynamic varval = await this.libInstance.getCloseSmoothing(null);
             return varval;
         }
         public async Task<Object> getOpenSmoothing()
         {
-            dynamic varval = await this.libInstance.getOpenSmoothing();
+            dynamic varval = await this.libInstance.getOpenSmoothing(null);
             return varval;
         }
         public async Task<Object> getBatteryExhaustedThreshold()
         {
-            dynamic varval = await this.libInstance.getBatteryExhaustedThreshold();
-            return varval;
-        }
-        public async Task<Object> getGlobalOpenMaxSpeed()
-        {
-            dynamic varval = await this.libInstance.getGlobalOpenMaxSpeed();
-            return varval;
-        }
-        public async Task<Object> getGlobalOpenStallCurrent()
-        {
-            dynamic varval = await this.libInstance.getGlobalOpenStallCurrent();
-            return varval;
-        }
-        public async Task<Object> getGlobalOpenMinSpeed()
-        {
-            dynamic varval = await this.libInstance.getGlobalOpenMinSpeed();
+            dynamic varval = await this.libInstance.getBatteryExhaustedThreshold(null);
             return varval;
         }
         public async Task<Object> getGlobalCloseMaxSpeed()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseMaxSpeed();
+            dynamic varval = await this.libInstance.getGlobalCloseMaxSpeed(null);
             return varval;
         }
         public async Task<Object> getGlobalCloseStallCurrent()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseStallCurrent();
+            dynamic varval = await this.libInstance.getGlobalCloseStallCurrent(null);
             return varval;
         }
         public async Task<Object> getGlobalCloseMinSpeed()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseMinSpeed();
+            dynamic varval = await this.libInstance.getGlobalCloseMinSpeed(null);
             return varval;
         }
         public async Task<Object> getIdleGripReturnEnabled()
         {
-            dynamic varval = await this.libInstance.getIdleGripReturnEnabled();
+            dynamic varval = await this.libInstance.getIdleGripReturnEnabled(null);
             return varval;
         }
         public async Task<Object> getGlobalGripFlags2()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags2();
+            dynamic varval = await this.libInstance.getGlobalGripFlags2(null);
             return varval;
         }
         public async Task<Object> getGlobalGripFlags3()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags3();
-            return varval;
-        }
-        public async Task<Object> getGlobalAntiSlipEnabled()
-        {
-            dynamic varval = await this.libInstance.getGlobalAntiSlipEnabled();
-            return varval;
-        }
-        public async Task<Object> getIgnoreBatteryLevel()
-        {
-            dynamic varval = await this.libInstance.getIgnoreBatteryLevel();
-            return varval;
-        }
-        public async Task<Object> getIgnoreAllEMGSignals()
-        {
-            dynamic varval = await this.libInstance.getIgnoreAllEMGSignals();
-            return varval;
-        }
-        public async Task<Object> getEnableEEPROMCounters()
-        {
-            dynamic varval = await this.libInstance.getEnableEEPROMCounters();
-            return varval;
-        }
-        public async Task<Object> getGlobalAntiSlipTriggerOnLongCloseEnabled()
-        {
-            dynamic varval = await this.libInstance.getGlobalAntiSlipTriggerOnLongCloseEnabled();
-            return varval;
-        }
-        public async Task<Object> getGlobalEcoMode()
-        {
-            dynamic varval = await this.libInstance.getGlobalEcoMode();
+            dynamic varval = await this.libInstance.getGlobalGripFlags3(null);
             return varval;
         }
         public async Task<Object> getGlobalEMGTrigger()
         {
-            dynamic varval = await this.libInstance.getGlobalEMGTrigger();
+            dynamic varval = await this.libInstance.getGlobalEMGTrigger(null);
             return varval;
         }
         public async Task<Object> getGlobalGripFlags8()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags8();
+            dynamic varval = await this.libInstance.getGlobalGripFlags8(null);
             return varval;
         }
         public async Task<Object> getGlobalIdleReturnGrip()
         {
-            dynamic varval = await this.libInstance.getGlobalIdleReturnGrip();
-            return varval;
-        }
-        public async Task<Object> getGlobalIdleReturnTimer()
-        {
-            dynamic varval = await this.libInstance.getGlobalIdleReturnTimer();
-            return varval;
-        }
-        public async Task<Object> getCPUTemperatureThreshold()
-        {
-            dynamic varval = await this.libInstance.getCPUTemperatureThreshold();
-            return varval;
-        }
-        public async Task<Object> getCPUHumidityThreshold()
-        {
-            dynamic varval = await this.libInstance.getCPUHumidityThreshold();
+            dynamic varval = await this.libInstance.getGlobalIdleReturnGrip(null);
             return varval;
         }
         public async Task<Object> getBatteryWarningThreshold()
         {
-            dynamic varval = await this.libInstance.getBatteryWarningThreshold();
+            dynamic varval = await this.libInstance.getBatteryWarningThreshold(null);
             return varval;
         }
         public async Task<Object> getSoftPincerOverrideForce()
         {
-            dynamic varval = await this.libInstance.getSoftPincerOverrideForce();
+            dynamic varval = await this.libInstance.getSoftPincerOverrideForce(null);
             return varval;
         }
         public async Task<Object> getFutureSpeakerVolume()
         {
-            dynamic varval = await this.libInstance.getFutureSpeakerVolume();
+            dynamic varval = await this.libInstance.getFutureSpeakerVolume(null);
             return varval;
         }
         #endregion

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using EdgeJs;
 using dravafen.hand.interfaces;
 using dravafen.hand.interfaces.eventargs;
-using dravafen.hand.interfaces.parameter;
 
 namespace dravafen.hand.sharedlibraryconnector
 {
@@ -99,9 +98,9 @@ namespace dravafen.hand.sharedlibraryconnector
             libInstance.setGripForce(value);
         }
 
-        public async void BeginEditGrip(int gripId)
+        public void BeginEditGrip(int gripId)
         {
-            await libInstance.BeginEditGrip(gripId);
+            BeginGripEdit(gripId);
         }
 
         public async Task<dynamic> getCustomGripWithId(int gripId)
