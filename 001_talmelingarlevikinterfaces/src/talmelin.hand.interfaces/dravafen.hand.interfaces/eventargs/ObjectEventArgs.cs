@@ -4,6 +4,6 @@ namespace dravafen.hand.interfaces.eventargs
 {
     public class ObjectEventArgs : EventArgs
     {
-        public object Value { get; set; }
+        public dynamic Value { get; set; }
     }
 }
