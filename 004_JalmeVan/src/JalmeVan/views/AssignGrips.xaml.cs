@@ -13,7 +13,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using dravafen.hand.interfaces.eventargs;
-using dravafen.hand.ui.win.common;
 using dravafen.hand.sharedlibraryconnector;
 
 namespace dravafen.hand.ui.win.views
@@ -197,7 +196,7 @@ namespace dravafen.hand.ui.win.views
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                var slotList = SlotLists.Where(x => x.ButtonPosition == e.Value2).FirstOrDefault();
+                var slotList = SlotLists.Where(x => x.ButtonPosition == e.Value).FirstOrDefault();
                 if (slotList == null)
                     return;
 
@@ -206,10 +205,10 @@ namespace dravafen.hand.ui.win.views
 
                 this.CurrentlySelectedGrip = null;
 
-                if (e.Value == 0)
+                if (e.Value2 == 0)
                     return;
                 
-                ButtonAssignmentSlot slot = slotList.Slots[e.Value-1];
+                ButtonAssignmentSlot slot = slotList.Slots[e.Value2-1];
 
                 if (slot.CurrentButton == null)
                     return;

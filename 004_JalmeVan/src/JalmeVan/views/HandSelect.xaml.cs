@@ -42,7 +42,7 @@ namespace dravafen.hand.ui.win.views
             lock (_rowsToDisplayLock)
             {
                 MainWindow mainWindow = (MainWindow)Owner;
-                ResourceManager rm = new System.Resources.ResourceManager("dravafen.hand.ui.win.Properties.Resources", typeof(dravafen.hand.ui.win.views.MainWindow).Assembly);
+                ResourceManager rm = new System.Resources.ResourceManager("dravafen.hand.ui.win.Properties.Resources", typeof(dravafen.hand.ui.win.MainWindow).Assembly);
 
                 // Since we are now trying to connect we need to stop scanning. Otherwise we will
                 // start adding items back to the list and when the connect fails we will display them again.
@@ -124,7 +124,7 @@ namespace dravafen.hand.ui.win.views
         public void HandInterface_NotifyOfHandHandFoundWhileScanning(object sender, ObjectEventArgs e)
         {
             //grabbing local language for hands
-            ResourceManager rm = new System.Resources.ResourceManager("dravafen.hand.ui.win.Properties.Resources", typeof(dravafen.hand.ui.win.views.MainWindow).Assembly);
+            ResourceManager rm = new System.Resources.ResourceManager("dravafen.hand.ui.win.Properties.Resources", typeof(dravafen.hand.ui.win.MainWindow).Assembly);
             string _handL = rm.GetString("Left");
             string _handR = rm.GetString("Right");
 

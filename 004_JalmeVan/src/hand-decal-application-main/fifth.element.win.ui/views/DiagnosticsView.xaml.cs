@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using dravafen.hand.ui.win.Properties;
 using dravafen.hand.interfaces;
 using dravafen.hand.interfaces.eventargs;
-using talmelin.hand.sharedlibraryconnector;
-using talmelin.hand.interfaces;
 using dravafen.hand.ui.win.utils;
 using Newtonsoft.Json;
 using Microsoft.Win32;

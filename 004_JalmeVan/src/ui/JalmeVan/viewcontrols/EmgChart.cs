@@ -12,7 +12,6 @@ using System.Threading;
 using System.Timers;
 using System.Windows.Media.Animation;
 using dravafen.hand.interfaces.eventargs;
-using dravafen.hand.interfaces.dataglove;
 using dravafen.hand.sharedlibraryconnector;
 namespace dravafen.hand.ui.win.viewcontrols
 {

@@ -1,6 +1,5 @@
 using dravafen.hand.interfaces;
 using dravafen.hand.interfaces.eventargs;
-using dravafen.hand.ui.win.events;
 using dravafen.hand.ui.win.utils;
 using System;
 using System.Windows;

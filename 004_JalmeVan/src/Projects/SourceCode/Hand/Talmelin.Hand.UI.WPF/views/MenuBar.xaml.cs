@@ -1,8 +1,6 @@
 using dravafen.hand.interfaces;
 using dravafen.hand.interfaces.eventargs;
-using dravafen.hand.ui.win.controls;
 using dravafen.hand.ui.win.localization;
-using dravafen.hand.ui.win.localization.controls;
 using System;
 using System.Diagnostics;
 using System.Globalization;

@@ -2,6 +2,12 @@ namespace dravafen.hand.ui.win;
 
 public class Notification
 {
+    public enum ACTION_CODE
+    {
+        NONE,
+        CLOSE
+    }
+
     private string titleId;
     private string messageId;
     private int actionCode;
