@@ -150,15 +150,6 @@ function packet(type, parameter, payload) {
     return bytes;
 }
 
-function series(steps, done) {
-    var index = 0;
-    (function next(error) {
-        if (error || index === steps.length)
-            return done(error || null);
-        steps[index++](next);
-    })(null);
-}
-
 function createLibrary(events, ble, files) {
     var image = defaultImage();
     var connected = false;
@@ -279,6 +270,8 @@ function createLibrary(events, ble, files) {
     function sendNext() {
         if (pending || queue.length === 0)
             return;
+        if (queue[0].run)
+            return queue.shift().run();
         pending = queue.shift();
         var sent = pending;
         sent.timer = setTimeout(function () {
@@ -309,33 +302,43 @@ function createLibrary(events, ble, files) {
         waiting.forEach(function (queued) { queued.done(error); });
     }
 
+    // queued together, so that a disconnect asked for meanwhile waits for all of them
+    function requestAll(requests, done) {
+        var left = requests.length;
+        var failed = null;
+        requests.forEach(function (queued) {
+            request(queued.type, queued.parameter, queued.payload, function (error, payload) {
+                if (!error && queued.received)
+                    queued.received(payload);
+                failed = failed || error;
+                if (--left === 0)
+                    done(failed);
+            });
+        });
+    }
+
+    function blocks(from, to) {
+        var numbers = [];
+        for (var block = Math.floor(from / BLOCK_SIZE); block * BLOCK_SIZE < to; block++)
+            numbers.push(block);
+        return numbers;
+    }
+
     function readConfiguration(done) {
-        var steps = [];
-        for (var block = 0; block * BLOCK_SIZE < CONFIGURATION_SIZE; block++) {
-            steps.push(function (block) {
-                return function (next) {
-                    request('C', block, [], function (error, data) {
-                        if (!error)
-                            image.set(data.slice(0, Math.min(BLOCK_SIZE, CONFIGURATION_SIZE - block * BLOCK_SIZE)), block * BLOCK_SIZE);
-                        next(error);
-                    });
-                };
-            }(block));
-        }
-        series(steps, done);
+        requestAll(blocks(0, CONFIGURATION_SIZE).map(function (block) {
+            return {
+                type: 'C', parameter: block, received: function (data) {
+                    image.set(data.slice(0, Math.min(BLOCK_SIZE, CONFIGURATION_SIZE - block * BLOCK_SIZE)), block * BLOCK_SIZE);
+                }
+            };
+        }), done);
     }
 
     function writeConfiguration(from, to, done) {
-        var steps = [];
-        for (var block = Math.floor(from / BLOCK_SIZE); block * BLOCK_SIZE < to; block++) {
-            steps.push(function (block) {
-                return function (next) {
-                    request('W', block, image.slice(block * BLOCK_SIZE, Math.min((block + 1) * BLOCK_SIZE, CONFIGURATION_SIZE)), next);
-                };
-            }(block));
-        }
         emit('WritingStarted');
-        series(steps, function (error) {
+        requestAll(blocks(from, to).map(function (block) {
+            return { type: 'W', parameter: block, payload: image.slice(block * BLOCK_SIZE, Math.min((block + 1) * BLOCK_SIZE, CONFIGURATION_SIZE)) };
+        }), function (error) {
             if (!error) {
                 dirty = false;
                 emit('ConfigInSync');
@@ -401,16 +404,22 @@ function createLibrary(events, ble, files) {
         });
     }
 
+    // after the requests already queued, so that the changes made are written first
     function disconnect(done) {
-        var wasConnected = connected;
-        connected = false;
-        stopGame();
-        failAll('disconnected from the hand');
-        ble.Disconnect(null, function () {
-            if (wasConnected)
-                emit('DeviceDisconnected', 0);
-            done(null, true);
+        queue.push({
+            run: function () {
+                var wasConnected = connected;
+                connected = false;
+                stopGame();
+                failAll('disconnected from the hand');
+                ble.Disconnect(null, function () {
+                    if (wasConnected)
+                        emit('DeviceDisconnected', 0);
+                    done(null, true);
+                });
+            }
         });
+        sendNext();
     }
 
     // ---- games --------------------------------------------------------------------------------------------
