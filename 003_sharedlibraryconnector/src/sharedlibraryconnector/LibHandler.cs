@@ -405,10 +405,10 @@ namespace dravafen.hand.sharedlibraryconnector
         {
             Trace(1, FuncPos.Entry, "LibBleHandler::ScanForAvailableHands()");
 
-            ScanForAvailableHands2(2);
+            bool scanning = ScanForAvailableHands2(2);
 
             Trace(1, FuncPos.Exit, "LibBleHandler::ScanForAvailableHands()");
-            return true;
+            return scanning;
         }
 
         private bool ScanForAvailableHands2(int level)
