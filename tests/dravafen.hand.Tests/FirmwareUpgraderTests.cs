@@ -8,8 +8,8 @@ using Xunit;
 
 namespace dravafen.hand.Tests
 {
-    // FirmwareUpgrader names its temp folder by the second: upgrades run one at a time.
-    [Collection("Upgrade")]
+    // FirmwareUpgrader names its temp folder by the second, and the dongle is one: device tests run one at a time.
+    [Collection("Device")]
     public class FirmwareUpgraderTests
     {
         private static string Upgrade(params (string Name, string Text)[] entries)
