@@ -3,7 +3,8 @@
 // that returns a JS function (input, callback); the returned delegate calls it with the marshaled input
 // and its Task completes when callback(error, result) is called. One engine, entered by one thread at a
 // time (a lock); Node's setTimeout / setInterval / clearTimeout / clearInterval run on .NET timers under
-// the same lock.
+// the same lock. As with Edge, a caller never waits for a busy engine: its call runs at once when the
+// engine is free, else after the calls already waiting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +25,8 @@ namespace EdgeJs
     {
         private static readonly object EngineLock = new object();
         private static readonly Dictionary<int, Timer> Timers = new Dictionary<int, Timer>();
+        private static readonly Queue<Action> Waiting = new Queue<Action>();
+        private static bool running;
         private static Engine engine;
         private static int lastTimerId;
 
@@ -54,17 +57,14 @@ namespace EdgeJs
             int delay = args.Length > 1 && args[1].IsNumber() ? Math.Max(1, (int)args[1].AsNumber()) : 1;
             JsValue[] extra = args.Skip(2).ToArray();
             int id = ++lastTimerId;
-            Timers[id] = new Timer(_ =>
+            Timers[id] = new Timer(_ => Run(() =>
             {
-                lock (EngineLock)
-                {
-                    if (!Timers.ContainsKey(id))
-                        return;
-                    if (!repeat)
-                        Timers.Remove(id);
-                    engine.Call(callback, JsValue.Undefined, extra);
-                }
-            }, null, delay, repeat ? delay : Timeout.Infinite);
+                if (!Timers.ContainsKey(id))
+                    return;
+                if (!repeat)
+                    Timers.Remove(id);
+                engine.Call(callback, JsValue.Undefined, extra);
+            }), null, delay, repeat ? delay : Timeout.Infinite);
             return id;
         }
 
@@ -75,10 +75,62 @@ namespace EdgeJs
             return JsValue.Undefined;
         }
 
+        private static void Run(Action call)
+        {
+            lock (Waiting)
+            {
+                Waiting.Enqueue(call);
+                if (running)
+                    return;
+                running = true;
+            }
+            if (Monitor.TryEnter(EngineLock))
+                RunWaiting();
+            else
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    Monitor.Enter(EngineLock);
+                    RunWaiting();
+                });
+        }
+
+        // entered holding the engine's lock, which it releases
+        private static void RunWaiting()
+        {
+            try
+            {
+                while (true)
+                {
+                    Action next;
+                    lock (Waiting)
+                    {
+                        if (Waiting.Count == 0)
+                        {
+                            running = false;
+                            return;
+                        }
+                        next = Waiting.Dequeue();
+                    }
+                    try
+                    {
+                        next();
+                    }
+                    catch (JavaScriptException e)
+                    {
+                        Console.Error.WriteLine("EdgeJs: uncaught JavaScript error: " + e.Message);
+                    }
+                }
+            }
+            finally
+            {
+                Monitor.Exit(EngineLock);
+            }
+        }
+
         private static Task<object> CallFunction(JsValue function, object input)
         {
             var done = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
-            lock (EngineLock)
+            Run(() =>
             {
                 var callback = new ClrFunction(engine, "callback", (self, args) =>
                 {
@@ -97,7 +149,7 @@ namespace EdgeJs
                 {
                     done.TrySetException(new InvalidOperationException(e.Message, e));
                 }
-            }
+            });
             return done.Task;
         }
 
@@ -151,11 +203,7 @@ namespace EdgeJs
                     return task.IsFaulted ? JsValue.Undefined : ToJs(task.Result);
                 }
                 if (callback != null)
-                    task.ContinueWith(t =>
-                    {
-                        lock (EngineLock)
-                            Complete(callback, t);
-                    });
+                    task.ContinueWith(t => Run(() => Complete(callback, t)));
                 return JsValue.Undefined;
             });
         }

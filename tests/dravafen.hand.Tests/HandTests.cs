@@ -16,7 +16,7 @@ namespace dravafen.hand.Tests
         [Fact]
         public async Task ScanningFindsBothHands()
         {
-            await using var session = new Session();
+            await using var session = await Session.Start();
             Assert.True(session.Hand.BlueGigaBlePresent());
 
             var left = await session.Scan(session.Simulator.Hands[0]);
@@ -27,10 +27,10 @@ namespace dravafen.hand.Tests
         }
 
         [Fact]
-        public void WithoutADongleThereIsNothingToScan()
+        public async Task WithoutADongleThereIsNothingToScan()
         {
             ISharedLibraryInterface hand = new EdgeSharedLibraryConnector();
-            hand.Init();
+            await Session.Started(hand);
 
             Assert.False(hand.BlueGigaBlePresent());
             Assert.False(hand.ScanForAvailableHands());
@@ -39,7 +39,7 @@ namespace dravafen.hand.Tests
         [Fact]
         public async Task ConnectingReadsTheHandsConfiguration()
         {
-            await using var session = new Session();
+            await using var session = await Session.Start();
             session.Linked.Configuration[0] = 3;    // DualSensorMode, the first setting of the image
             var raised = new List<string>();
             session.Hand.ConnectingToHand += (s, e) => raised.Add("ConnectingToHand");

@@ -25,14 +25,34 @@ namespace dravafen.hand.Tests
         public ISharedLibraryInterface Hand { get; } = new EdgeSharedLibraryConnector();
         public SimulatedHand Linked => Simulator.Hands[0];
 
-        public Session()
+        private Session()
         {
-            Hand.Init();
+        }
+
+        // Init() loads the library as Edge does, at once when the engine is free, else after what is waiting;
+        // until then the connector answers with its stand-in grips
+        public static async Task Started(ISharedLibraryInterface hand)
+        {
+            hand.Init();
+            DateTime end = DateTime.Now + Events.Timeout;
+            while (ReferenceEquals(await hand.GetAvailableGrips(), sharedlibraryconnector.dummy.Grips.AvailableGrips))
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("the shared library did not load");
+                await Task.Delay(20);
+            }
+        }
+
+        public static async Task<Session> Start()
+        {
+            var session = new Session();
+            await Started(session.Hand);
+            return session;
         }
 
         public static async Task<Session> Connected(Action<SimulatedHand> prepare = null)
         {
-            var session = new Session();
+            Session session = await Start();
             prepare?.Invoke(session.Linked);
             await session.Connect();
             return session;

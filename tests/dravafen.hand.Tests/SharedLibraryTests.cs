@@ -11,13 +11,18 @@ using Xunit;
 namespace dravafen.hand.Tests
 {
     // The shared library through the connector as the program creates it, with no hand connected.
-    public class SharedLibraryTests
+    public class SharedLibraryTests : IAsyncLifetime
     {
         private readonly ISharedLibraryInterface connector = new EdgeSharedLibraryConnector();
 
-        public SharedLibraryTests()
+        public Task InitializeAsync()
         {
-            connector.Init();
+            return Session.Started(connector);
+        }
+
+        public Task DisposeAsync()
+        {
+            return Task.CompletedTask;
         }
 
         [Fact]
