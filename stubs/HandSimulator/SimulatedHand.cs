@@ -46,9 +46,6 @@ namespace HandSimulator
         public int CurrentIndex { get; private set; } = 1;
         public int PreviewPosition { get; private set; }
 
-        // the request types and parameters the hand received, as "H2"
-        public List<string> Received { get; } = new List<string>();
-
         // each CPU's flash, written by its bootloader
         public byte[][] Flash { get; } = Enumerable.Range(0, 4).Select(_ => Enumerable.Repeat((byte)0xFF, 32768).ToArray()).ToArray();
 
@@ -67,7 +64,6 @@ namespace HandSimulator
 
         internal IEnumerable<byte[]> Handle(char type, int parameter, byte[] payload)
         {
-            Received.Add(type.ToString() + parameter);
             switch (type)
             {
                 case 'C':

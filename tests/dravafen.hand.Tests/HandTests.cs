@@ -198,12 +198,7 @@ namespace dravafen.hand.Tests
             Assert.Equal(3, end.score);
             dynamic doublePulse = ((object[])await hand.GetAllGames())[2];
             Assert.Equal(3, doublePulse.scores.open.bestScore);
-            Assert.True(EmgChartTime(doublePulse.scores.open.lastPlayed) > DateTime.Now.AddMinutes(-1));
-        }
-
-        private static DateTime EmgChartTime(double milliseconds)
-        {
-            return DateTime.UnixEpoch.AddMilliseconds(milliseconds).ToLocalTime();
+            Assert.True(DateTimeOffset.FromUnixTimeMilliseconds((long)doublePulse.scores.open.lastPlayed) > DateTimeOffset.Now.AddMinutes(-1));
         }
 
         [Fact]
@@ -379,6 +374,14 @@ namespace dravafen.hand.Tests
             Assert.Equal(3, (await error).Value);
             Assert.Equal("BackupCompleteMessage", (await notified).MessageResource);
             await dismissed;
+
+            // the program shows each code it raises (1 upgrade file, 2 no reply, 3 backup) with its strings
+            string strings = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../../004_JalmeVan/Properties/Resources.resx"));
+            foreach (int code in new[] { 1, 2, 3 })
+            {
+                Assert.Contains($"<data name=\"Error{code:0000}Title\"", strings);
+                Assert.Contains($"<data name=\"Error{code:0000}\"", strings);
+            }
         }
 
         [Fact]
