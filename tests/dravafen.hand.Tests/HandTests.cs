@@ -188,7 +188,7 @@ namespace dravafen.hand.Tests
             var judged = Events.Next<ObjectEventArgs>(h => hand.GameData += h, h => hand.GameData -= h,
                 e => ((object[])e.Value.checkpoints).Any(c => ((dynamic)c).status == "SUCCEEDED"));
             var ended = Events.Next<ObjectEventArgs>(h => hand.GameEnd += h, h => hand.GameEnd -= h, timeout: TimeSpan.FromSeconds(20));
-            using var pulses = new System.Threading.Timer(_ => session.Linked.OpenSensor = session.Linked.OpenSensor == 0 ? 230 : 0, null, 0, 250);
+            using var pulses = new System.Threading.Timer(_ => session.Linked.OpenSensor = session.Linked.OpenSensor == 0 ? 230 : 0, null, 0, 150);
 
             hand.StartGame(2, "OPEN");
 

@@ -43,19 +43,28 @@ namespace dravafen.hand.Tests
             }
         }
 
-        public static async Task<Session> Start()
+        // a session that fails to start or connect leaves no dongle behind for the next one
+        public static async Task<Session> Start(Action<SimulatedHand> prepare = null, bool connect = false)
         {
             var session = new Session();
-            await Started(session.Hand);
-            return session;
+            try
+            {
+                await Started(session.Hand);
+                prepare?.Invoke(session.Linked);
+                if (connect)
+                    await session.Connect();
+                return session;
+            }
+            catch
+            {
+                await session.DisposeAsync();
+                throw;
+            }
         }
 
-        public static async Task<Session> Connected(Action<SimulatedHand> prepare = null)
+        public static Task<Session> Connected(Action<SimulatedHand> prepare = null)
         {
-            Session session = await Start();
-            prepare?.Invoke(session.Linked);
-            await session.Connect();
-            return session;
+            return Start(prepare, connect: true);
         }
 
         public async Task<ScanResult> Scan(SimulatedHand hand)
@@ -86,16 +95,25 @@ namespace dravafen.hand.Tests
             await Connect();
         }
 
-        // the link is dropped before the dongle goes: a port left open on a gone dongle blocks its writer
+        // the link is dropped before the dongle goes: a port left open on a gone dongle blocks its writer,
+        // and each port left open keeps a reading thread busy
         public async ValueTask DisposeAsync()
         {
-            if (Hand.IsConnectedToHand())
+            try
             {
-                var disconnected = Events.Next<IntEventArgs>(h => Hand.DisconnectedFromHand += h, h => Hand.DisconnectedFromHand -= h);
-                Hand.CleanDisconnect();
-                await disconnected;
+                if (Hand.IsConnectedToHand())
+                {
+                    var disconnected = Events.Next<IntEventArgs>(h => Hand.DisconnectedFromHand += h, h => Hand.DisconnectedFromHand -= h);
+                    Hand.CleanDisconnect();
+                    await disconnected;
+                }
             }
-            Simulator.Dispose();
+            finally
+            {
+                Simulator.Dispose();
+                // as in the program when the dongle is gone: a scan that finds none closes the port it held
+                Hand.ScanForAvailableHands();
+            }
         }
     }
 }
