@@ -153,6 +153,7 @@ function packet(type, parameter, payload) {
 function createLibrary(events, ble, files) {
     var image = defaultImage();
     var connected = false;
+    var connecting = false;
     var autoSave = true;
     var dirty = false;
     var editingGripId = 0;
@@ -282,7 +283,7 @@ function createLibrary(events, ble, files) {
             sent.done('no reply to #' + sent.type);
             sendNext();
         }, REPLY_TIMEOUT);
-        if (!connected || !ble.Write(packet(sent.type, sent.parameter, sent.payload)))
+        if (!connected || !ble.Write(packet(sent.type, sent.parameter, sent.payload), true))
             finishPending('not connected to a hand');
     }
 
@@ -391,6 +392,7 @@ function createLibrary(events, ble, files) {
 
     function deviceConnected() {
         connected = true;
+        connecting = false;
         emit('ReadingStarted');
         readConfiguration(function (error) {
             if (error)
@@ -408,8 +410,8 @@ function createLibrary(events, ble, files) {
     function disconnect(done) {
         queue.push({
             run: function () {
-                var wasConnected = connected;
-                connected = false;
+                var wasConnected = connected || connecting;
+                connected = connecting = false;
                 stopGame();
                 failAll('disconnected from the hand');
                 ble.Disconnect(null, function () {
@@ -620,6 +622,7 @@ function createLibrary(events, ble, files) {
             callback(null, true);
         },
         ConnectToHand: function (macAddress, callback) {
+            connecting = true;
             emit('ConnectingToHand');
             ble.StartScan(macAddress);
             callback(null, true);

@@ -115,9 +115,9 @@ namespace EdgeJs
                     {
                         next();
                     }
-                    catch (JavaScriptException e)
+                    catch (Exception e)
                     {
-                        Console.Error.WriteLine("EdgeJs: uncaught JavaScript error: " + e.Message);
+                        Console.Error.WriteLine("EdgeJs: uncaught error: " + e.Message);
                     }
                 }
             }
@@ -145,7 +145,7 @@ namespace EdgeJs
                 {
                     engine.Call(function, JsValue.Undefined, new[] { ToJs(input), callback });
                 }
-                catch (JavaScriptException e)
+                catch (Exception e)
                 {
                     done.TrySetException(new InvalidOperationException(e.Message, e));
                 }
@@ -187,31 +187,35 @@ namespace EdgeJs
             return result;
         }
 
-        // A .NET function, seen from JS: (payload, callback) calls it, calls back when its task ends, and
-        // returns the result at once when the task has already ended.
+        // A .NET function, seen from JS, in Edge's three forms: (payload, callback) calls back when its task
+        // ends; (payload, true) returns the result of a task that has ended, rethrows its fault, and throws
+        // when it has not ended; (payload) returns undefined and drops the result and any fault.
         private static JsValue ToJsFunction(Func<object, Task<object>> function)
         {
             return new ClrFunction(engine, "", (self, args) =>
             {
                 Task<object> task = function(ToClr(args.Length > 0 ? args[0] : JsValue.Undefined));
-                JsValue callback = args.Length > 1 && args[1] is Function ? args[1] : null;
-                if (task.IsCompleted)
+                if (args.Length > 1 && args[1] is Function callback)
                 {
-                    if (task.IsFaulted && callback == null)
-                        throw new JavaScriptException(engine.Intrinsics.Error, task.Exception.GetBaseException().Message);
-                    Complete(callback, task);
-                    return task.IsFaulted ? JsValue.Undefined : ToJs(task.Result);
+                    if (task.IsCompleted)
+                        Complete(callback, task);
+                    else
+                        task.ContinueWith(t => Run(() => Complete(callback, t)));
                 }
-                if (callback != null)
-                    task.ContinueWith(t => Run(() => Complete(callback, t)));
+                else if (args.Length > 1 && args[1].IsBoolean() && args[1].AsBoolean())
+                {
+                    if (!task.IsCompleted)
+                        throw new JavaScriptException(engine.Intrinsics.Error, "the .NET function was called synchronously and its task has not completed");
+                    if (task.IsFaulted)
+                        throw new JavaScriptException(engine.Intrinsics.Error, task.Exception.GetBaseException().Message);
+                    return ToJs(task.Result);
+                }
                 return JsValue.Undefined;
             });
         }
 
         private static void Complete(JsValue callback, Task<object> task)
         {
-            if (callback == null)
-                return;
             if (task.IsFaulted)
                 engine.Call(callback, JsValue.Undefined, new JsValue[] { task.Exception.GetBaseException().Message });
             else

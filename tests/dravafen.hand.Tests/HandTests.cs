@@ -345,6 +345,21 @@ namespace dravafen.hand.Tests
         }
 
         [Fact]
+        public async Task AHandThatNeverAnswersIsDisconnectedAndScanningResumes()
+        {
+            await using var session = await Session.Start();
+            await session.Scan(session.Linked);
+            var disconnected = Events.Next<IntEventArgs>(h => session.Hand.DisconnectedFromHand += h, h => session.Hand.DisconnectedFromHand -= h);
+
+            await session.Hand.ConnectToHand("00:07:80:3C:5D:99");
+            session.Hand.CleanDisconnectForShutdown();
+
+            await disconnected;
+            Assert.False(session.Hand.IsConnectedToHand());
+            await session.Scan(session.Simulator.Hands[1]);
+        }
+
+        [Fact]
         public async Task ALostLinkDisconnects()
         {
             await using var session = await Session.Connected();
