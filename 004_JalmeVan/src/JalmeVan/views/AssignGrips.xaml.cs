@@ -43,9 +43,11 @@ namespace dravafen.hand.ui.win.views
             foreach (ButtonAssignmentListControl l in SlotLists)
             {
                 l.AssignedGripSelected += new ButtonAssignmentListControl.AssignedGripSelectedDelegate(c_AssignedGripSelected);
+                l.ButtonDragStarted += ButtonSlots_ButtonDragStarted;
             }
 
             this.IdleReturnButtonSlot.AssignedIdleReturnGripSelected += IdleReturnButtonSlot_AssignedIdleReturnGripSelected;
+            this.IdleReturnButtonSlot.ButtonDragStarted += ButtonSlots_ButtonDragStarted;
             btnShowMoreSettings.Visibility = Visibility.Collapsed;
             SensorControl.IsEnabled = false;
             videoPreview.Tag = new VideoManager(false, 0);
