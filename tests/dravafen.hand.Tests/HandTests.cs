@@ -335,13 +335,18 @@ namespace dravafen.hand.Tests
             await using var session = await Session.Connected();
             var disconnected = Events.Next<IntEventArgs>(h => session.Hand.DisconnectedFromHand += h, h => session.Hand.DisconnectedFromHand -= h);
             var stopped = Events.Next<NullEventArgs>(h => session.Hand.PollingStopped += h, h => session.Hand.PollingStopped -= h);
+            var lateSync = Events.Next<NullEventArgs>(h => session.Hand.ConfigInSync += h, h => session.Hand.ConfigInSync -= h);
+            session.Hand.setGlobalEcoMode(true);
 
             session.Hand.CleanDisconnect();
 
             await disconnected;
             await stopped;
-            Assert.False(session.Hand.IsConnectedToHand());
             await Events.Until(() => session.Simulator.LinkedHand == null);
+            // the save's ConfigInSync comes a second later (LibEventHandler delays it), after the link is gone
+            await lateSync;
+            Assert.False(session.Hand.IsConnectedToHand());
+            await session.Scan(session.Linked);
         }
 
         [Fact]

@@ -395,6 +395,8 @@ namespace dravafen.hand.sharedlibraryconnector
             if (CurrentConnectionStatus != ConnectionStatus.Syncing)
             {
                 Trace(0, FuncPos.Mid, "LibBleHandler::HandInterface_ConfigInSync(): State space error: invalid entry state ");
+                if (!IsConnected())
+                    return;
             }
             CurrentConnectionStatus = ConnectionStatus.Synced;
 
