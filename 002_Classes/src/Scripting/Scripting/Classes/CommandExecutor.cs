@@ -39,6 +39,8 @@ namespace dravafen.hand.firmware
                 {
                     Output("Unable to start upgrade process! the error was: "+ ex.Message);
                 }
+                else
+                    throw;
 
             }
 
@@ -48,7 +50,7 @@ namespace dravafen.hand.firmware
 
         private void App_ConsoleOutput(object sender, ConsoleOutputEventArgs e)
         {
-            Output( e.Line);
+            Output?.Invoke(e.Line);
         }
     }
 }

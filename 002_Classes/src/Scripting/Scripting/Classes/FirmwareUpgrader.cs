@@ -194,7 +194,8 @@ namespace dravafen.hand.firmware
 
             string dirpath = "";
 
-            foreach (ZipEntry e in ZipFile.Read(UpgradeStream))
+            using (ZipFile zip = ZipFile.Read(UpgradeStream))
+            foreach (ZipEntry e in zip)
             {
 
                 string entryName = Path.GetFileName(e.FileName);
@@ -319,7 +320,8 @@ namespace dravafen.hand.firmware
             //request cpu reset in upgrade mode, and wait for confirmation before calling avrdude
             tx_data("#R" + ((char)(info.CpuID + 10)).ToString() + (char)5);
 
-            CurrentState = States.CPU_RESTARTING;
+            if (CurrentState != States.ERROR)
+                CurrentState = States.CPU_RESTARTING;
 
             logger.Debug("state set to cpu_restarting");
 
@@ -341,7 +343,8 @@ namespace dravafen.hand.firmware
             //request cpu reset in upgrade mode, and wait for confirmation before calling avrdude
             tx_data("#R" + ((char)(info.CpuID + 10)).ToString() + (char)5);
 
-            CurrentState = States.CPU_RESTARTING;
+            if (CurrentState != States.ERROR)
+                CurrentState = States.CPU_RESTARTING;
 
             logger.Debug("state set to cpu_restarting");
 
@@ -365,6 +368,7 @@ namespace dravafen.hand.firmware
                 WriteOut(Environment.NewLine + "   >Step 1 of 3: Communications with CPU...");
 
                 CurrentState = States.EXECUTING_UPGRADE_STEP;
+                upgradeCurrentVerified = false;
                 //Call avrdude
 
                 string avrdude = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "avrdude", "avrdude.exe");
@@ -516,7 +520,7 @@ namespace dravafen.hand.firmware
 
                 }
                 else
-                                                        if (output.Contains("Thank you") && !UpgradeQueue.Peek().Completed && string.IsNullOrEmpty(Errors))
+                                                        if (output.Contains("Thank you") && (!UpgradeQueue.Peek().Completed || !upgradeCurrentVerified) && string.IsNullOrEmpty(Errors))
                 {
 
                     WriteError(Environment.NewLine + Environment.NewLine + "### Error 9 Detected: Unknown upgrade error or no response from hand. Operation aborted." + Environment.NewLine + Environment.NewLine
@@ -569,6 +573,7 @@ namespace dravafen.hand.firmware
 
                     WriteError("Communication error" + ex.Message);
                     UpgradePort.Close();
+                    CurrentState = States.ERROR;
                 }
             }
 
