@@ -24,7 +24,7 @@ namespace System.Management
         public object this[string propertyName] => properties.TryGetValue(propertyName, out var value) ? value : null;
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects;
 
@@ -36,9 +36,14 @@ namespace System.Management
         public int Count => objects.Count;
 
         public IEnumerator GetEnumerator() => objects.GetEnumerator();
+
+        // files are read whole by Get(): nothing stays open
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private static readonly Regex Query = new Regex(
             @"^\s*SELECT\s+\*\s+FROM\s+(?<class>\w+)(\s+WHERE\s+(?<prop>\w+)\s*=\s*""(?<value>(\\.|[^""\\])*)"")?\s*$",
@@ -83,6 +88,10 @@ namespace System.Management
                     found.Add(new ManagementObject(properties));
             }
             return new ManagementObjectCollection(found);
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -27,6 +27,28 @@ namespace dravafen.hand.Tests
         }
 
         [Fact]
+        public async Task ADongleWhosePortCannotBeOpenedIsNotScanned()
+        {
+            ISharedLibraryInterface hand = new EdgeSharedLibraryConnector();
+            await Session.Started(hand);
+            string folder = System.IO.Path.Combine(System.Management.ManagementObjectSearcher.RepositoryPath, "Win32_SerialPort");
+            string dongle = System.IO.Path.Combine(folder, "gone");
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllLines(dongle, new[] { "DeviceID=/dev/jalmevan-gone", "Caption=Bluegiga Bluetooth Low Energy (gone)" });
+            try
+            {
+                var issue = Events.Next<NullEventArgs>(h => hand.DongleIssue += h, h => hand.DongleIssue -= h);
+
+                Assert.False(hand.ScanForAvailableHands());
+                await issue;
+            }
+            finally
+            {
+                System.IO.File.Delete(dongle);
+            }
+        }
+
+        [Fact]
         public async Task WithoutADongleThereIsNothingToScan()
         {
             ISharedLibraryInterface hand = new EdgeSharedLibraryConnector();
@@ -84,19 +106,19 @@ namespace dravafen.hand.Tests
             await hand.AssignGripToButton(2, 3, 12);
 
             var grip = Events.Next<IntEventArgs>(h => hand.CurrentGripDidChange += h, h => hand.CurrentGripDidChange -= h);
-            hand.SendGripPreviewWithGripId(7);
+            await hand.SendGripPreviewWithGripId(7);
             Assert.Equal(7, (await grip).Value);
 
             grip = Events.Next<IntEventArgs>(h => hand.CurrentGripDidChange += h, h => hand.CurrentGripDidChange -= h);
             var button = Events.Next<IntEventArgs>(h => hand.CurrentButtonIndexDidChange += h, h => hand.CurrentButtonIndexDidChange -= h);
-            hand.SendGripPreviewWithButtonAndPosition(2, 3);
+            await hand.SendGripPreviewWithButtonAndPosition(2, 3);
             Assert.Equal(12, (await grip).Value);
             Assert.Equal((2, 3), ((await button).Value, (await button).Value2));
             dynamic current = await hand.GetCurrentButtonIndex();
             Assert.Equal((2, 3), ((int)current.button, (int)current.index));
 
-            hand.SendGripPreviewWithPosition(128);
-            await Events.Until(() => session.Linked.PreviewPosition == 128);
+            await hand.SendGripPreviewWithPosition(128);
+            Assert.Equal(128, session.Linked.PreviewPosition);
         }
 
         [Fact]
@@ -108,6 +130,9 @@ namespace dravafen.hand.Tests
             hand.setCloseGain(-1);
             hand.setOpenNoiseThreshold(30);
             hand.setCloseSaturationThreshold(220);
+            var connector = (EdgeSharedLibraryConnector)hand;
+            await connector.setOpenGain(3.0);
+            await connector.openSaturationThreshold(210.0);
             session.Linked.CloseSensor = 201;
             var sample = Events.Next<ObjectEventArgs>(h => hand.SensorData += h, h => hand.SensorData -= h, e => e.Value.closeSensorInput == 201);
 
@@ -118,6 +143,10 @@ namespace dravafen.hand.Tests
             Assert.Equal(-1, await hand.getCloseGain());
             Assert.Equal(30, await hand.getOpenNoiseThreshold());
             Assert.Equal(220, await hand.getCloseSaturationThreshold());
+            Assert.Equal(3, await hand.getOpenGain());
+            Assert.Equal(210, await hand.getOpenSaturationThreshold());
+            await connector.setCloseGain(-2.0);
+            Assert.Equal(-2, await hand.getCloseGain());
         }
 
         [Fact]
@@ -232,6 +261,7 @@ namespace dravafen.hand.Tests
 
             Assert.Equal("RestoredHeader", (await notified).TitleResource);
             await restored;
+            Assert.Equal(2500, BitConverter.ToInt16(session.Linked.Configuration, 2 * 57));    // LongHoldOpen, the 58th setting
             await session.Reconnect();
             Assert.Equal(2500, await hand.getLongHoldOpen());
             Assert.Equal("Keys", (await hand.GetAvailableGrips()).Grips.Single(g => g.id == 23).customGripName);
@@ -282,11 +312,11 @@ namespace dravafen.hand.Tests
             var notices = new List<string>();
             hand.NotifyRaised += (s, e) => notices.Add(e.TitleResource);
 
-            hand.ResetConfiguration();
-            await Events.Until(() => notices.Count == 2);
+            await hand.ResetConfiguration();
+            Assert.Equal(new[] { "ResettingToDefaultHeader", "FactoryDefaultCompleteHeader" }, notices);
+            Assert.Equal(40, BitConverter.ToInt16(session.Linked.Configuration, 2 * 9));    // CloseNoiseThreshold, the 10th setting
             await session.Reconnect();
 
-            Assert.Equal(new[] { "ResettingToDefaultHeader", "FactoryDefaultCompleteHeader" }, notices);
             Assert.Equal(40, await hand.getCloseNoiseThreshold());
             Assert.True(await hand.getEnableEEPROMCounters());
         }
@@ -387,7 +417,7 @@ namespace dravafen.hand.Tests
             var notified = Events.Next<NotifyEventArgs>(h => hand.NotifyRaised += h, h => hand.NotifyRaised -= h, e => e.TitleResource == "BackupCompleteTitle");
             var dismissed = Events.Next<StringEventArgs>(h => hand.NotificationDismissed += h, h => hand.NotificationDismissed -= h);
 
-            hand.ImportConfiguration(System.Text.Encoding.UTF8.GetBytes("not a backup"));
+            await Assert.ThrowsAnyAsync<Exception>(() => hand.ImportConfiguration(System.Text.Encoding.UTF8.GetBytes("not a backup")));
             hand.RaiseNotification("BackupCompleteTitle", "BackupCompleteMessage", "BackupCompleteButtonText");
             hand.DismissNotification();
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using dravafen.hand.interfaces;
@@ -43,6 +44,23 @@ namespace dravafen.hand.Tests
             connector.SetAutoSaveEnabled(true);
             await enabled;
             Assert.True(await connector.IsAutoSaveEnabled());
+        }
+
+        [Fact]
+        public async Task TheLibrarysEventCallbacksComplete()
+        {
+            var events = new LibEventHandler((EdgeSharedLibraryConnector)connector);
+            var ended = Events.Next<ObjectEventArgs>(h => connector.DiagnosticsEnded += h, h => connector.DiagnosticsEnded -= h);
+
+            await (Task<object>)events.DiagnosticsEnded(new { summary = new object[0] });
+            await ended;
+            await (Task<object>)events.ConfigInSync(null);
+        }
+
+        [Fact]
+        public async Task ACommandForAHandFailsWithoutOne()
+        {
+            await Assert.ThrowsAnyAsync<Exception>(() => ((EdgeSharedLibraryConnector)connector).MirrorSlotTransfer(2));
         }
 
         [Fact]

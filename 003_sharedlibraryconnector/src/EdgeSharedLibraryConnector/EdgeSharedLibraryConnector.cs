@@ -145,20 +145,17 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public Task<dynamic> SendGripPreviewWithButtonAndPosition(int button, int position)
         {
-            libInstance.SendGripPreviewWithButtonAndPosition(new { button, position });
-            return null;
+            return libInstance.SendGripPreviewWithButtonAndPosition(new { button, position });
         }
 
         public Task<dynamic> SendGripPreviewWithGripId(int gripId)
         {
-            libInstance.SendGripPreviewWithGripId(new { gripId });
-            return null;
+            return libInstance.SendGripPreviewWithGripId(new { gripId });
         }
 
         public Task<dynamic> SendGripPreviewWithPosition(int position)
         {
-            libInstance.SendGripPreviewWithPosition(new { position });
-            return null;
+            return libInstance.SendGripPreviewWithPosition(new { position });
         }
 
         public dynamic GetAllGrips()
@@ -195,9 +192,9 @@ namespace dravafen.hand.sharedlibraryconnector
         /*
          * Import backed up config data.
          */
-        public async void ImportConfiguration(byte[] config)
+        public async Task ImportConfiguration(byte[] config)
         {
-            libInstance.ImportConfiguration(config);
+            await libInstance.ImportConfiguration(config);
             string message = await this.IsAutoSaveEnabled() ? "RestoredMessageAutoSave" : "RestoredMessage";
             this.RaiseNotification("RestoredHeader", message, "RestoredButtonText");
             this.OnRestoreComplete();

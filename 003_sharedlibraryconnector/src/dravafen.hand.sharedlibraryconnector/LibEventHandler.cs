@@ -121,7 +121,6 @@ namespace dravafen.hand.sharedlibraryconnector
                 await Task.Run(() =>
                 {
                     LibConnector.OnConfigInSync();
-                    return null;
                 });
 
                 return null;
@@ -196,7 +195,6 @@ namespace dravafen.hand.sharedlibraryconnector
                 await Task.Run(() =>
                 {
                     LibConnector.OnDiagnosticsStarted(arg);
-                    return null;
                 });
 
                 return null;
@@ -206,7 +204,6 @@ namespace dravafen.hand.sharedlibraryconnector
                 await Task.Run(() =>
                 {
                     LibConnector.OnDiagnosticsUpdated(arg);
-                    return null;
                 });
                 return null;
             });
@@ -215,7 +212,6 @@ namespace dravafen.hand.sharedlibraryconnector
                 await Task.Run(() =>
                 {
                     LibConnector.OnDiagnosticsEnded(arg);
-                    return null;
                 });
 
                 return null;

@@ -118,7 +118,7 @@ namespace dravafen.hand.sharedlibraryconnector
                 int returnValue = 0;
 
                 string foobar = (string)arg;
-                ConnectToHand(foobar);
+                returnValue = ConnectToHand(foobar) ? 1 : 0;
 
 
                 Trace(1, FuncPos.Exit, "CB:LibBleHandler::StartScan()");
@@ -786,8 +786,11 @@ namespace dravafen.hand.sharedlibraryconnector
             }
             else
             {
-                receivedBufferList.Add(message);
-                PassthroughReceivedDataTimer.Start();
+                lock (InterfaceQueue)
+                {
+                    receivedBufferList.Add(message);
+                    PassthroughReceivedDataTimer.Start();
+                }
             }
             Trace(depth, FuncPos.Exit, "LibBleHandler::ProcessReset()");
         }
@@ -1009,7 +1012,7 @@ namespace dravafen.hand.sharedlibraryconnector
         {
             Trace(depth, FuncPos.Entry, "LibBleHander:SafelyOpenPortIfNeeded()");
 
-            if (PortController.SerialPort.IsOpen)
+            if (PortController.IsOpen())
             {
                 Trace(depth, FuncPos.Exit, "LibBleHander:SafelyOpenPortIfNeeded(): No action needed");
                 return true; // performed no action needed
@@ -1052,7 +1055,7 @@ namespace dravafen.hand.sharedlibraryconnector
             }
             else
             {
-                PortController.Open(new SerialDataReceivedEventHandler(serialPort_DataReceived));
+                SafelyOpenPortIfNeeded(false, depth + 1);
             }
             return PortController.IsOpen();
         }

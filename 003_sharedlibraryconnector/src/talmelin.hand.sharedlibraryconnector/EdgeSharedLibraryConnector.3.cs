@@ -8,7 +8,7 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        public async void ResetConfiguration()
+        public async Task ResetConfiguration()
         {
             RaiseNotification("ResettingToDefaultHeader", "ResettingToDefaultMessage", null);
             await libInstance.ResetConfiguration(null);

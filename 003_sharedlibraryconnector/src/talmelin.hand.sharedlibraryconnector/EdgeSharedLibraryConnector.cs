@@ -27,9 +27,10 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async void BeginUpgradeFirmware(string firmwareFileName)
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(firmwareFileName, FileMode.Open);
+                fs = new FileStream(firmwareFileName, FileMode.Open);
 
                 UpgradeStarting?.Invoke(null, new NullEventArgs());
              
@@ -51,6 +52,7 @@ namespace dravafen.hand.sharedlibraryconnector
             }
             catch (Exception)
             {
+                fs?.Close();
                 RaiseError(1);
             }
         }

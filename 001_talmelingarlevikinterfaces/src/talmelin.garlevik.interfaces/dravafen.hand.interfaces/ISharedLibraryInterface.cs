@@ -99,8 +99,8 @@ namespace dravafen.hand.interfaces
         void StopGame();
 
         Task<byte[]> ExportConfiguration();
-        void ImportConfiguration(byte[] config);
-        void ResetConfiguration();
+        Task ImportConfiguration(byte[] config);
+        Task ResetConfiguration();
 
         void BeginDiagnostics();
 

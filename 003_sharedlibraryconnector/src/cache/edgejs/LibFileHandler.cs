@@ -114,7 +114,7 @@ namespace dravafen.hand.sharedlibraryconnector
                 }
                 catch (Exception)
                 {
-                    return false;
+                    throw;
                 }
             });
         }

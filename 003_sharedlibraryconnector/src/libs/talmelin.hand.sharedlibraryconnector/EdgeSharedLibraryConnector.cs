@@ -44,11 +44,11 @@ namespace dravafen.hand.sharedlibraryconnector
         }
         public async Task MirrorSlotTransfer(int index)
         {
-            libInstance.MoveMirrorTo(index);
+            await libInstance.MoveMirrorTo(index);
         }
         public async Task RegisterLibrary()
         {
-            libInstance = Edge.Func(@"return require('talmelin-hand-library');");
+            libInstance = await Edge.Func(@"return require('talmelin-hand-library');")(null);
         }
         public async Task ImportSaveInformation(string data)
         {

@@ -49,8 +49,8 @@ namespace dravafen.hand.sharedlibraryconnector
             SerialPort.Open();
             
             // Get access to the ManagemntObject and then get the port status
-            ManagementObjectSearcher searchPort = new ManagementObjectSearcher(string.Format("SELECT * FROM WIN32_SerialPort WHERE DeviceID = \"{0}\"", PortName.Replace("\\", "\\\\").Replace("\"", "\\\"")));
-            ManagementObjectCollection portCollection = searchPort.Get();
+            using ManagementObjectSearcher searchPort = new ManagementObjectSearcher(string.Format("SELECT * FROM WIN32_SerialPort WHERE DeviceID = \"{0}\"", PortName.Replace("\\", "\\\\").Replace("\"", "\\\"")));
+            using ManagementObjectCollection portCollection = searchPort.Get();
 
             if (portCollection.Count == 0)
             {
@@ -59,7 +59,7 @@ namespace dravafen.hand.sharedlibraryconnector
             else
             {
                 ManagementObject portObject = portCollection.OfType<ManagementObject>().FirstOrDefault();
-                string avail = portObject["Availability"].ToString();  // with USB/Bluetooth will return: "Running or Full Power (0)" 
+                string avail = portObject["Availability"]?.ToString();  // with USB/Bluetooth will return: "Running or Full Power (0)" 
                 log.Debug("PortManager::Open():  " + String.Format(" Port Availability = {0}", avail));
             }
             return true;

@@ -11,17 +11,17 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async Task<object>  openSaturationThreshold(double value)
         {
-            return await this.libInstance.getOpenSaturationThreshold(null);
+            return await this.libInstance.setOpenSaturationThreshold(value);
         }
 
         public async Task<object> setCloseGain(double gain)
         {
-            return await this.libInstance.getCloseGain(null);
+            return await this.libInstance.setCloseGain(gain);
         }
 
         public async Task<object> setOpenGain(double gain)
         {
-            return await this.libInstance.getOpenGain(null);
+            return await this.libInstance.setOpenGain(gain);
         }
     }
 }

@@ -20,8 +20,9 @@ namespace dravafen.hand.sharedlibraryconnector
                 var result = await libInstance.ConnectToHand(macAddress);
                 return result;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogMessageWithTime("ConnectToHand(): Exception: " + e.Message);
                 return false;
             }
         }
