@@ -159,7 +159,7 @@ namespace dravafen.hand.ui.win.viewcontrols {
                 var minor = Convert.ToInt32(firmwareVersion[1]);
                 hasRelevantFirmware = major > 11 || (major == 11 && minor >= 9);
             }
-            catch (FormatException)
+            catch (Exception)
             {
             }
             Dispatcher.Invoke(() =>

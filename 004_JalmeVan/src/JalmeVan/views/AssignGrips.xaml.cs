@@ -280,7 +280,9 @@ namespace dravafen.hand.ui.win.views
                             this.lblPreviewGripName.Content = grip.customGripName;
                         }
                         control.Initialize(grip, true);
+                        control.DragStarted -= b_DragStarted;
                         control.DragStarted += new AvailableGripButtonControl.DragStartedDelegate(b_DragStarted);
+                        control.Click -= availableButton_Click;
                         control.Click += new AvailableGripButtonControl.ClickDelegate(availableButton_Click);
                     }                    
                 }

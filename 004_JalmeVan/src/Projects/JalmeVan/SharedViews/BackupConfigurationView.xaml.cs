@@ -65,6 +65,7 @@ namespace dravafen.hand.ui.win.views
             }
             catch (Exception ex)
             {
+                MessageBox.Show("Error saving the backup: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -102,6 +103,7 @@ namespace dravafen.hand.ui.win.views
             }
             catch (Exception ex)
             {
+                HandInterface.RaiseError(3);
             }
         }
     }

@@ -135,7 +135,7 @@ namespace dravafen.hand.ui.win.views
             MessageBoxResult result = MessageBox.Show("Would you like to start a new Diagnostic ?", "Query", MessageBoxButton.YesNo, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
             {
-                if (gridResults.Items.Count == 0)
+                if (gridResults.Items.Count == 0 || DiagnosticResult != null)
                 {
                     DiagnosticResult = (object)null;
                     HandInterface.BeginDiagnostics();
@@ -173,6 +173,7 @@ namespace dravafen.hand.ui.win.views
             }
             catch (Exception ex)
             {
+                MessageBox.Show("Error saving diagnostics results: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }

@@ -137,9 +137,12 @@ namespace dravafen.hand.ui.win.viewcontrols
             {
             this.gridCheckpoints.Children.Clear();
             });
-            this.CheckpointRects.Clear();
-            this.CheckpointRectsB.Clear();
-            this.CheckpointsBuffer.Clear();
+            lock (this)
+            {
+                this.CheckpointRects.Clear();
+                this.CheckpointRectsB.Clear();
+                this.CheckpointsBuffer.Clear();
+            }
         }
 
         public Color GraphBorderColor
@@ -370,6 +373,7 @@ namespace dravafen.hand.ui.win.viewcontrols
 
         private void handInterface_GameData(object sender, ObjectEventArgs e)
         {
+            lock (this)
             try
             {
                 dynamic gameData = e.Value;
@@ -474,10 +478,13 @@ namespace dravafen.hand.ui.win.viewcontrols
 
 
             DateTime refTime = DateTime.Now;
-            RenderBuffer(CloseBuffer, this.CloseSensorLineColor, refTime, this.closeSensorLine);
-            RenderBuffer(OpenBuffer, this.OpenSensorLineColor, refTime, this.openSensorLine);
-            RenderCheckpoints(CheckpointsBuffer, refTime);
-            TrimBuffers();
+            lock (this)
+            {
+                RenderBuffer(CloseBuffer, this.CloseSensorLineColor, refTime, this.closeSensorLine);
+                RenderBuffer(OpenBuffer, this.OpenSensorLineColor, refTime, this.openSensorLine);
+                RenderCheckpoints(CheckpointsBuffer, refTime);
+                TrimBuffers();
+            }
         }
 
 
@@ -501,7 +508,7 @@ namespace dravafen.hand.ui.win.viewcontrols
                 double height = this.Height - this.gridGraph.Margin.Top - this.gridGraph.Margin.Bottom;
 
                 gridLines.Children.Clear();
-                for (double i = this.MinValue; i <= this.MaxValue; i++)
+                for (double i = 0; i <= this.MaxValue - this.MinValue; i++)
                 {
                     try
                     {
@@ -781,6 +788,7 @@ namespace dravafen.hand.ui.win.viewcontrols
             if (!controlEnabled) return;
 
 
+            lock (this)
             try
             {
                 openSensorValue = openSensorValue / 51;

@@ -189,8 +189,9 @@ namespace dravafen.hand.ui.win.viewcontrols
         /// <param name="e">The <see cref="MouseButtonEventArgs"/> instance containing the event data.</param>
         private void AvailableGripButtonControl_MouseUp(object sender, MouseButtonEventArgs e)
         {
+            bool wasPressed = this._isMouseDown;
             this._isMouseDown = false;
-            if (!this.IsDragGesture(e.GetPosition(e.Source as FrameworkElement)))
+            if (wasPressed && !this.IsDragGesture(e.GetPosition(e.Source as FrameworkElement)))
             {
                 if (this.Click != null)
                 {
