@@ -119,6 +119,9 @@ namespace dravafen.hand.ui.win.viewcontrols
                             }
                         }
                     }
+                    else {
+                        foreach (var slot in slots) slot.Unassign(true);
+                    }
                 }
                 catch (Exception) {
                     //invalid grip asked for -> no grips defined for this button 
