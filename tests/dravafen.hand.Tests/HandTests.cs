@@ -257,7 +257,7 @@ namespace dravafen.hand.Tests
             var notified = Events.Next<NotifyEventArgs>(h => hand.NotifyRaised += h, h => hand.NotifyRaised -= h);
             var restored = Events.Next<NullEventArgs>(h => hand.RestoreComplete += h, h => hand.RestoreComplete -= h);
 
-            hand.ImportConfiguration(System.Text.Encoding.UTF8.GetBytes(backup.ToString()));
+            await hand.ImportConfiguration(System.Text.Encoding.UTF8.GetBytes(backup.ToString()));
 
             Assert.Equal("RestoredHeader", (await notified).TitleResource);
             await restored;
