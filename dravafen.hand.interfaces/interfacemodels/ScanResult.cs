@@ -11,7 +11,7 @@ namespace dravafen.hand.interfaces.interfacemodels
         public ScanResult(PhysicalAddressExtended macAddress, byte leftHand, int bluetoothVerionMajor, int bluetoothVersionMinor)
         {
             this.MacAddress = macAddress;
-            this.LeftHand = leftHand == 1 ? true : false;
+            this.LeftHand = leftHand == 1;
             this.BluetoothVersion = string.Format("{0:N0}.{1:N0}", bluetoothVerionMajor, bluetoothVersionMinor);
         }
 
