@@ -55,7 +55,7 @@ namespace dravafen.hand.firmware
         string Errors = "";
 
 
-        List<byte> receivescanner = new List<byte>();
+        List<byte> receiveBuffer = new List<byte>();
 
         public FirmwareUpgrader(SerialPort port, Stream file)
         {
@@ -72,20 +72,20 @@ namespace dravafen.hand.firmware
 
             byte[] buff = new byte[numberToRead];
             UpgradePort.Read(buff, 0, numberToRead);
-            receivescanner.AddRange(buff);
+            receiveBuffer.AddRange(buff);
 
-            for (int count = 0; count < receivescanner.Count - 1; count++)
+            for (int count = 0; count < receiveBuffer.Count - 1; count++)
             {
-                if (receivescanner[count] == '@' && receivescanner[count + 1] == 'R')
+                if (receiveBuffer[count] == '@' && receiveBuffer[count + 1] == 'R')
                 {
                     ResetResponseReceived = true;
-                    receivescanner.Clear();
+                    receiveBuffer.Clear();
                     break;
                 }
             }
 
-            while (receivescanner.Count > 64)
-                receivescanner.RemoveAt(0);
+            while (receiveBuffer.Count > 64)
+                receiveBuffer.RemoveAt(0);
 
         }
 
@@ -313,7 +313,7 @@ namespace dravafen.hand.firmware
 
             ResetResponseReceived = false;
 
-            //write null strings to clear any half receivescanned bytes
+            //write null strings to clear any half received bytes
 
             UpgradePort.Write("...................................");
 
@@ -336,7 +336,7 @@ namespace dravafen.hand.firmware
 
             ResetResponseReceived = false;
 
-            //write null strings to clear any half receivescanned bytes
+            //write null strings to clear any half received bytes
 
             UpgradePort.Write("...................................");
 
@@ -543,21 +543,16 @@ namespace dravafen.hand.firmware
         public void tx_data(string tx_outstanding_command)
         {
             int cmd_length = tx_outstanding_command.Length;
-            int c = 0;
             int Checksum = 0;
-            char pcTemp = '\0';
 
             //### send### send### send### send### send### send### send### send###
             if (UpgradePort.IsOpen)
             {
-                c = 0;
-
                 try
                 {
-                    for (; c < cmd_length; c++)
+                    for (int c = 0; c < cmd_length; c++)
                     {
-                        pcTemp = tx_outstanding_command[c];
-                        Checksum += ((byte)pcTemp);
+                        Checksum += (byte)tx_outstanding_command[c];
 
                         if (Checksum > 255)
                             Checksum = Checksum - 256;
