@@ -9,13 +9,13 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : dravafen.hand.interfaces.ISharedLibraryInterface
     {
-        public async Task<string> getAlarmLogLibrary1()
+        public async Task<string> GetAlarmLog1()
         {
             dynamic t = await libInstance.getAlarmLog1(null);
 
             return t.ToString();
         }
-        public async Task<string> getCPUHumidityLibrary()
+        public async Task<string> GetCPUHumidity()
         {
             dynamic t = await libInstance.getCPUHumidity(null);
 

@@ -8,15 +8,15 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        public async Task<object> getBending()
+        public async Task<object> getOneSensorAutoRevertAsync()
         {
             return await libInstance.getOneSensorAutoRevert(null);
         }
-        public async Task<object> SendControlFlags1()
+        public async Task<object> getFineControlFlag1Async()
         {
             return await libInstance.getFineControlFlag1(null);
         }
-        public async Task<object> SendControlFlags2()
+        public async Task<object> getFineControlFlag2Async()
         {
             return await libInstance.getFineControlFlag2(null);
         }

@@ -11,19 +11,19 @@ using log4net.Config;
 namespace dravafen.hand.sharedlibraryconnector
 {
 	public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface{
-        public async Task<string> echoGetMiddleCloseCounter()
+        public async Task<string> getMiddleCloseCounterAsync()
         {
             dynamic result = await this.libInstance.getMiddleCloseCounter(null);
             return result.ToString();
         }
 
-        public async Task<string> echoGetPinkyCloseCounter()
+        public async Task<string> getPinkyCloseCounterAsync()
         {
             dynamic result = await this.libInstance.getPinkyCloseCounter(null);
             return result.ToString();
         }
 
-        public async Task<string> echoGetRingCloseCounter()
+        public async Task<string> getRingCloseCounterAsync()
         {
             dynamic result = await this.libInstance.getRingCloseCounter(null);
             return result.ToString();

@@ -9,7 +9,7 @@ namespace dravafen.hand.sharedlibraryconnector
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
 
-        public async Task<object>  openSaturationThreshold(double value)
+        public async Task<object> setOpenSaturationThreshold(double value)
         {
             return await this.libInstance.setOpenSaturationThreshold(value);
         }

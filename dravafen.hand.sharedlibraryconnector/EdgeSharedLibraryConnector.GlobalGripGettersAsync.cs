@@ -13,17 +13,17 @@ namespace dravafen.hand.sharedlibraryconnector
     /// </summary>
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        public async Task<dynamic> isGlobalEMGTriggerActiveAsync()
+        public async Task<dynamic> getGlobalEMGTriggerAsync()
         {
             return await libInstance.getGlobalEMGTrigger(null);
         }
 
-        public async Task<dynamic> isGlobalGripFlags8Async()
+        public async Task<dynamic> getGlobalGripFlags8Async()
         {
             return await libInstance.getGlobalGripFlags8(null);
         }
 
-        public async Task<dynamic> isGlobalReturnIdleGripAsync()
+        public async Task<dynamic> getGlobalIdleReturnGripAsync()
         {
             return await libInstance.getGlobalIdleReturnGrip(null);
         }

@@ -16,13 +16,13 @@ namespace dravafen.hand.sharedlibraryconnector
 
 
 
-        public async Task<dynamic> GetGlobalGripFlags()
+        public async Task<dynamic> GetGlobalGripFlags2()
         {
             dynamic res = await libInstance.getGlobalGripFlags2(null);
             return res;
         }
 
-        public async Task<dynamic> GetGlobalGripFlags2()
+        public async Task<dynamic> GetGlobalGripFlags3()
         {
             dynamic res = await libInstance.getGlobalGripFlags3(null);
             return res;

@@ -7,7 +7,7 @@ namespace dravafen.hand.sharedlibraryconnector
 {
     public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface
     {
-        public async Task<String> doubleItAsync()
+        public async Task<String> getIndexCloseCounterAsync()
         {
             return (await this.libInstance.getIndexCloseCounter(null)).ToString();
         }

@@ -13,7 +13,7 @@ namespace dravafen.hand.sharedlibraryconnector
             return result.ToString();
         }
 
-        public async Task<string> GetThermals()
+        public async Task<string> GetCPUTemperature()
         {
             dynamic thermals = await libInstance.getCPUTemperature(null);
 

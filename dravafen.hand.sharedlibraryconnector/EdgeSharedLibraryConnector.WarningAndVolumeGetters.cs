@@ -9,19 +9,19 @@ namespace dravafen.hand.sharedlibraryconnector
         #region Public Methods
 
         /// <inheritdoc />
-        public async Task<dynamic> isBatteryWarningThresholdSupported()
+        public async Task<dynamic> getBatteryWarningThresholdAsync()
         {
             return await this.libInstance.getBatteryWarningThreshold(null);
         }
 
         /// <inheritdoc />
-        public async Task<dynamic> isSoftPincerOverrideForceSupported()
+        public async Task<dynamic> getSoftPincerOverrideForceAsync()
         {
             return await this.libInstance.getSoftPincerOverrideForce(null);
         }
 
         /// <inheritdoc />
-        public async Task<dynamic> isFutureSpeakerVolumeSupported()
+        public async Task<dynamic> getFutureSpeakerVolumeAsync()
         {
             return await this.libInstance.getFutureSpeakerVolume(null);
         }

@@ -18,7 +18,7 @@ namespace dravafen.hand.sharedlibraryconnector
     public class LibBleHandler
     {
         private const int SCAN_FOR_HANDS_TIMER_PERIOD = 1000;
-        private const byte AMPERSAND = 0x40;
+        private const byte AT_SIGN = 0x40;
         private const string CMD_AT = "at";
         private const string CMD_ATS = "ats";
         private const string CMD_ATH = "ath";
@@ -117,8 +117,8 @@ namespace dravafen.hand.sharedlibraryconnector
                 Trace(1, FuncPos.Entry, "CB:LibBleHandler::StartScan()");
                 int returnValue = 0;
 
-                string foobar = (string)arg;
-                returnValue = ConnectToHand(foobar) ? 1 : 0;
+                string macAddress = (string)arg;
+                returnValue = ConnectToHand(macAddress) ? 1 : 0;
 
 
                 Trace(1, FuncPos.Exit, "CB:LibBleHandler::StartScan()");
@@ -641,7 +641,7 @@ namespace dravafen.hand.sharedlibraryconnector
                         return;
                     }
 
-                    startOfTransparentPacket = rxBuffer.FindIndex(a => a == AMPERSAND);
+                    startOfTransparentPacket = rxBuffer.FindIndex(a => a == AT_SIGN);
                     if (startOfTransparentPacket > 0)
                     {
                         List<byte> discards = new List<byte>(rxBuffer);

@@ -132,7 +132,7 @@ namespace dravafen.hand.Tests
             hand.setCloseSaturationThreshold(220);
             var connector = (EdgeSharedLibraryConnector)hand;
             await connector.setOpenGain(3.0);
-            await connector.openSaturationThreshold(210.0);
+            await connector.setOpenSaturationThreshold(210.0);
             session.Linked.CloseSensor = 201;
             var sample = Events.Next<ObjectEventArgs>(h => hand.SensorData += h, h => hand.SensorData -= h, e => e.Value.closeSensorInput == 201);
 
