@@ -11,15 +11,11 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<string> GetAlarmLog1()
         {
-            dynamic t = await libInstance.getAlarmLog1(null);
-
-            return t.ToString();
+            return (await libInstance.getAlarmLog1(null)).ToString();
         }
         public async Task<string> GetCPUHumidity()
         {
-            dynamic t = await libInstance.getCPUHumidity(null);
-
-            return t.ToString();
+            return (await libInstance.getCPUHumidity(null)).ToString();
         }
     }
 }

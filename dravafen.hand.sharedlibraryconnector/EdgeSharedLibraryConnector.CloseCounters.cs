@@ -13,20 +13,17 @@ namespace dravafen.hand.sharedlibraryconnector
 	public partial class EdgeSharedLibraryConnector : ISharedLibraryInterface{
         public async Task<string> getMiddleCloseCounterAsync()
         {
-            dynamic result = await this.libInstance.getMiddleCloseCounter(null);
-            return result.ToString();
+            return (await this.libInstance.getMiddleCloseCounter(null)).ToString();
         }
 
         public async Task<string> getPinkyCloseCounterAsync()
         {
-            dynamic result = await this.libInstance.getPinkyCloseCounter(null);
-            return result.ToString();
+            return (await this.libInstance.getPinkyCloseCounter(null)).ToString();
         }
 
         public async Task<string> getRingCloseCounterAsync()
         {
-            dynamic result = await this.libInstance.getRingCloseCounter(null);
-            return result.ToString();
+            return (await this.libInstance.getRingCloseCounter(null)).ToString();
         }
     }
 }

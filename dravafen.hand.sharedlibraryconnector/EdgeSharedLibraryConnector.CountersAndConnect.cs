@@ -17,8 +17,7 @@ namespace dravafen.hand.sharedlibraryconnector
         {
             try
             {
-                var result = await libInstance.ConnectToHand(macAddress);
-                return result;
+                return await libInstance.ConnectToHand(macAddress);
             }
             catch (Exception e)
             {

@@ -11,23 +11,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<object> getFineControlFlag6()
         {
-            object finger6Pressure = await libInstance.getFineControlFlag6(null);
-
-            return finger6Pressure;
+            return await libInstance.getFineControlFlag6(null);
         }
 
         public async Task<object> getFineControlFlag7()
         {
-            object finger7Pressure = await libInstance.getFineControlFlag7(null);
-
-            return finger7Pressure;
+            return await libInstance.getFineControlFlag7(null);
         }
 
         public async Task<object> getFineControlFlag8()
         {
-            object finger8Pressure = await libInstance.getFineControlFlag8(null);
-
-            return finger8Pressure;
+            return await libInstance.getFineControlFlag8(null);
         }  
 
     }

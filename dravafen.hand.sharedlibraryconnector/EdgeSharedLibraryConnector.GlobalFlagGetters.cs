@@ -8,23 +8,17 @@ namespace dravafen.hand.sharedlibraryconnector
         #region getter methods
         public async Task<object> getGlobalAntiSlipEnabled()
         {
-	        dynamic result = await libInstance.getGlobalAntiSlipEnabled(null);
-
-            return result;
+	        return await libInstance.getGlobalAntiSlipEnabled(null);
         }
 
         public async Task<object> getIgnoreBatteryLevel()
         {
-	        dynamic result = await libInstance.getIgnoreBatteryLevel(null);
-
-            return result;
+	        return await libInstance.getIgnoreBatteryLevel(null);
         }
 
         public async Task<object> getIgnoreAllEMGSignals()
         {
-	        dynamic result = await libInstance.getIgnoreAllEMGSignals(null);
-
-            return result;
+	        return await libInstance.getIgnoreAllEMGSignals(null);
         }
         #endregion
     }

@@ -115,64 +115,56 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async Task<dynamic> getOneSensorAutoRevert()
         {
-            var outputWrapper = await libInstance.getOneSensorAutoRevert(null);
-            return outputWrapper;
+            return await libInstance.getOneSensorAutoRevert(null);
         }
 
 
 
         public async Task<dynamic> getFineControlFlag1()
         {
-            var outputWrapper = await libInstance.getFineControlFlag1(null);
-            return outputWrapper;
+            return await libInstance.getFineControlFlag1(null);
         }
 
 
 
         public async Task<dynamic> getFineControlFlag2()
         {
-            var outputWrapper = await libInstance.getFineControlFlag2(null);
-            return outputWrapper;
+            return await libInstance.getFineControlFlag2(null);
         }
 
 
 
         public async Task<dynamic> getLongHoldOpen()
         {
-            var outputWrapper = await libInstance.getLongHoldOpen(null);
-            return outputWrapper;
+            return await libInstance.getLongHoldOpen(null);
         }
 
 
 
         public async Task<dynamic> getCoContractionPeriod()
         {
-            var outputWrapper = await libInstance.getCoContractionPeriod(null);
-            return outputWrapper;
+            return await libInstance.getCoContractionPeriod(null);
         }
 
 
 
         public async Task<dynamic> getAntiSlipDeadZone()
         {
-            var outputWrapper = await libInstance.getAntiSlipDeadZone(null);
-            return outputWrapper;
+            return await libInstance.getAntiSlipDeadZone(null);
         }
 
 
 
         public async Task<dynamic> getMouseSensorForLeftClick2()
         {
-            var outputWrapper = await libInstance.getMouseSensorForLeftClick2(null);
-            return outputWrapper;
+            return await libInstance.getMouseSensorForLeftClick2(null);
         }
 
 
 
         public async Task<dynamic> getMouseSensorForLeftClick3()
         {
-            var outputWrapper = await libInstance.getMouseSensorForLeftClick3(null);
-            return outputWrapper;
+            return await libInstance.getMouseSensorForLeftClick3(null);
         }
 
     }

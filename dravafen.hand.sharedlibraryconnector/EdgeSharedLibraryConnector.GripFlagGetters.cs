@@ -10,22 +10,19 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<dynamic> GetIdleGripReturnEnabled()
         {
-            dynamic res = await libInstance.getIdleGripReturnEnabled(null);
-            return res;
+            return await libInstance.getIdleGripReturnEnabled(null);
         }
 
 
 
         public async Task<dynamic> GetGlobalGripFlags2()
         {
-            dynamic res = await libInstance.getGlobalGripFlags2(null);
-            return res;
+            return await libInstance.getGlobalGripFlags2(null);
         }
 
         public async Task<dynamic> GetGlobalGripFlags3()
         {
-            dynamic res = await libInstance.getGlobalGripFlags3(null);
-            return res;
+            return await libInstance.getGlobalGripFlags3(null);
         }
 
     }

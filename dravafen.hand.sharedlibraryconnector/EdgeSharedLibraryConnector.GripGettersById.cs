@@ -8,24 +8,18 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<object> getCloseDampen(int gripId)
         {
-            object res = await libInstance.getCloseDampen(null);
-
-            return res;
+            return await libInstance.getCloseDampen(null);
         }
 
         public async Task<object> getGripForce(int gripId)
         {
-            object res = await libInstance.getGripForce(null);
-
-            return res;
+            return await libInstance.getGripForce(null);
         }
 
 
         public async Task<object> getGripSpeed(int gripId)
         {
-            object res = await libInstance.getGripSpeed(null);
-
-            return res;
+            return await libInstance.getGripSpeed(null);
         }
 
     }

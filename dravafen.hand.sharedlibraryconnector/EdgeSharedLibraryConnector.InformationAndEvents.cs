@@ -58,73 +58,59 @@ public partial class EdgeSharedLibraryConnector : dravafen.hand.interfaces.IShar
 
     /* methods */
     public async Task<string> getFirmwareVersion() {
-            var result = await libInstance.getFirmwareVersion(null);
-            return result;
+            return await libInstance.getFirmwareVersion(null);
     }
 
     public async Task<string> getUpgradeStatus() {
-            var result = await libInstance.getUpgradeStatus(null);
-            return result;
+            return await libInstance.getUpgradeStatus(null);
     }
 
     public async Task<string> getUpTime() {
-            var result = await libInstance.getUpTime(null);
-            return result;
+            return await libInstance.getUpTime(null);
     }
 
     public async Task<string> getCPUTemperature() {
-            var result = await libInstance.getCPUTemperature(null);
-            return result;
+            return await libInstance.getCPUTemperature(null);
     }
 
     public async Task<string> getCPUHumidity() {
-            var result = await libInstance.getCPUHumidity(null);
-            return result;
+            return await libInstance.getCPUHumidity(null);
     }
 
     public async Task<string> getAlarmLog1() {
-            var result = await libInstance.getAlarmLog1(null);
-            return result;
+            return await libInstance.getAlarmLog1(null);
     }
 
     public async Task<string> getAlarmLog5() {
-            var result = await libInstance.getAlarmLog5(null);
-            return result;
+            return await libInstance.getAlarmLog5(null);
     }
 
     public async Task<string> getAlarmLog6() {
-            var result = await libInstance.getAlarmLog6(null);
-            return result;
+            return await libInstance.getAlarmLog6(null);
     }
 
     public async Task<string> getSerialCode() {
-            var result = await libInstance.getSerialCode(null);
-            return result;
+            return await libInstance.getSerialCode(null);
     }
 
     public async Task<string> getStoredConfigValid() {
-            var result = await libInstance.getStoredConfigValid(null);
-            return result;
+            return await libInstance.getStoredConfigValid(null);
     }
 
     public async Task<string> getIndexCloseCounter() {
-            var result = await libInstance.getIndexCloseCounter(null);
-            return result;
+            return await libInstance.getIndexCloseCounter(null);
     }
 
     public async Task<string> getMiddleCloseCounter() {
-            var result = await libInstance.getMiddleCloseCounter(null);
-            return result;
+            return await libInstance.getMiddleCloseCounter(null);
     }
 
     public async Task<string> getRingCloseCounter() {
-            var result = await libInstance.getRingCloseCounter(null);
-            return result;
+            return await libInstance.getRingCloseCounter(null);
     }
 
     public async Task<string> getPinkyCloseCounter() {
-            var result = await libInstance.getPinkyCloseCounter(null);
-            return result;
+            return await libInstance.getPinkyCloseCounter(null);
     }
 
     public void OnConnectingToHand() {

@@ -12,8 +12,7 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<object> DisconnectFromHand(bool wasExpected)
         {
-            object result = await libInstance.DisconnectFromHand(null);
-            return result;
+            return await libInstance.DisconnectFromHand(null);
         }
 
         public async Task<object> LoadFromHand()
@@ -30,8 +29,7 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async Task<object> WriteToHand()
         {
-            object result = await libInstance.WriteToHand(null);
-            return result;
+            return await libInstance.WriteToHand(null);
         }
     }
 }

@@ -10,20 +10,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async System.Threading.Tasks.Task<object> GetPatternChangeSpeed()
         {
-            var result = await libInstance.getPatternChangeSpeed(null);
-            return result ;
+            return await libInstance.getPatternChangeSpeed(null);
         }
 
         public async System.Threading.Tasks.Task<object> GetPatternChangeForce()
         {
-            var result = await libInstance.getPatternChangeForce(null);
-            return result ;
+            return await libInstance.getPatternChangeForce(null);
         }
 
         public async System.Threading.Tasks.Task<object> GetOpenDampen()
         {
-            var result = await libInstance.getOpenDampen(null);
-            return result ;
+            return await libInstance.getOpenDampen(null);
         }
     }
 }

@@ -12,23 +12,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         async Task<object> getSensorSelect6(int bId)
         {
-            var result = await libInstance.getSensorSelect6(null);           
-
-            return result;
+            return await libInstance.getSensorSelect6(null);
         }
 
         async Task<object> getSensorSelect7(int bId)
         {
-            var result = await libInstance.getSensorSelect7(null);
-
-            return result;
+            return await libInstance.getSensorSelect7(null);
         }
 
         async Task<object> getSensorSelect8(int bId)
         {
-            var result = await libInstance.getSensorSelect8(null);
-
-            return result;
+            return await libInstance.getSensorSelect8(null);
         }
     }
 }

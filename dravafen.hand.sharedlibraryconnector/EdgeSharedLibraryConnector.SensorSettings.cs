@@ -24,153 +24,123 @@ namespace dravafen.hand.sharedlibraryconnector
         #region SharedLibraryInterface_get
         public async Task<Object> getDualSensorMode()
         {
-            dynamic varval = await this.libInstance.getDualSensorMode(null);
-            return varval;
+            return await this.libInstance.getDualSensorMode(null);
         }
         public async Task<Object> getSwapChannelAB()
         {
-            dynamic varval = await this.libInstance.getSwapChannelAB(null);
-            return varval;
+            return await this.libInstance.getSwapChannelAB(null);
         }
         public async Task<Object> getChannelAFSR()
         {
-            dynamic varval = await this.libInstance.getChannelAFSR(null);
-            return varval;
+            return await this.libInstance.getChannelAFSR(null);
         }
         public async Task<Object> getChannelBFSR()
         {
-            dynamic varval = await this.libInstance.getChannelBFSR(null);
-            return varval;
+            return await this.libInstance.getChannelBFSR(null);
         }
         public async Task<Object> getOpenProportionalDigitalControl()
         {
-            dynamic varval = await this.libInstance.getOpenProportionalDigitalControl(null);
-            return varval;
+            return await this.libInstance.getOpenProportionalDigitalControl(null);
         }
         public async Task<Object> getCloseProportionalDigitalControl()
         {
-            dynamic varval = await this.libInstance.getCloseProportionalDigitalControl(null);
-            return varval;
+            return await this.libInstance.getCloseProportionalDigitalControl(null);
         }
         public async Task<Object> getSensorSelect6()
         {
-            dynamic varval = await this.libInstance.getSensorSelect6(null);
-            return varval;
+            return await this.libInstance.getSensorSelect6(null);
         }
         public async Task<Object> getSensorSelect7()
         {
-            dynamic varval = await this.libInstance.getSensorSelect7(null);
-            return varval;
+            return await this.libInstance.getSensorSelect7(null);
         }
         public async Task<Object> getSensorSelect8()
         {
-            dynamic varval = await this.libInstance.getSensorSelect8(null);
-            return varval;
+            return await this.libInstance.getSensorSelect8(null);
         }
         public async Task<Object> getCloseNoiseThreshold()
         {
-            dynamic varval = await this.libInstance.getCloseNoiseThreshold(null);
-            return varval;
+            return await this.libInstance.getCloseNoiseThreshold(null);
         }
         public async Task<Object> getOpenNoiseThreshold()
         {
-            dynamic varval = await this.libInstance.getOpenNoiseThreshold(null);
-            return varval;
+            return await this.libInstance.getOpenNoiseThreshold(null);
         }
         public async Task<Object> getCloseSaturationThreshold()
         {
-            dynamic varval = await this.libInstance.getCloseSaturationThreshold(null);
-            return varval;
+            return await this.libInstance.getCloseSaturationThreshold(null);
         }
         public async Task<Object> getOpenSaturationThreshold()
         {
-            dynamic varval = await this.libInstance.getOpenSaturationThreshold(null);
-            return varval;
+            return await this.libInstance.getOpenSaturationThreshold(null);
         }
         public async Task<Object> getCloseGain()
         {
-            dynamic varval = await this.libInstance.getCloseGain(null);
-            return varval;
+            return await this.libInstance.getCloseGain(null);
         }
         public async Task<Object> getOpenGain()
         {
-            dynamic varval = await this.libInstance.getOpenGain(null);
-            return varval;
+            return await this.libInstance.getOpenGain(null);
         }
         public async Task<Object> getCloseSmoothing()
         {
-            dynamic varval = await this.libInstance.getCloseSmoothing(null);
-            return varval;
+            return await this.libInstance.getCloseSmoothing(null);
         }
         public async Task<Object> getOpenSmoothing()
         {
-            dynamic varval = await this.libInstance.getOpenSmoothing(null);
-            return varval;
+            return await this.libInstance.getOpenSmoothing(null);
         }
         public async Task<Object> getBatteryExhaustedThreshold()
         {
-            dynamic varval = await this.libInstance.getBatteryExhaustedThreshold(null);
-            return varval;
+            return await this.libInstance.getBatteryExhaustedThreshold(null);
         }
         public async Task<Object> getGlobalCloseMaxSpeed()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseMaxSpeed(null);
-            return varval;
+            return await this.libInstance.getGlobalCloseMaxSpeed(null);
         }
         public async Task<Object> getGlobalCloseStallCurrent()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseStallCurrent(null);
-            return varval;
+            return await this.libInstance.getGlobalCloseStallCurrent(null);
         }
         public async Task<Object> getGlobalCloseMinSpeed()
         {
-            dynamic varval = await this.libInstance.getGlobalCloseMinSpeed(null);
-            return varval;
+            return await this.libInstance.getGlobalCloseMinSpeed(null);
         }
         public async Task<Object> getIdleGripReturnEnabled()
         {
-            dynamic varval = await this.libInstance.getIdleGripReturnEnabled(null);
-            return varval;
+            return await this.libInstance.getIdleGripReturnEnabled(null);
         }
         public async Task<Object> getGlobalGripFlags2()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags2(null);
-            return varval;
+            return await this.libInstance.getGlobalGripFlags2(null);
         }
         public async Task<Object> getGlobalGripFlags3()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags3(null);
-            return varval;
+            return await this.libInstance.getGlobalGripFlags3(null);
         }
         public async Task<Object> getGlobalEMGTrigger()
         {
-            dynamic varval = await this.libInstance.getGlobalEMGTrigger(null);
-            return varval;
+            return await this.libInstance.getGlobalEMGTrigger(null);
         }
         public async Task<Object> getGlobalGripFlags8()
         {
-            dynamic varval = await this.libInstance.getGlobalGripFlags8(null);
-            return varval;
+            return await this.libInstance.getGlobalGripFlags8(null);
         }
         public async Task<Object> getGlobalIdleReturnGrip()
         {
-            dynamic varval = await this.libInstance.getGlobalIdleReturnGrip(null);
-            return varval;
+            return await this.libInstance.getGlobalIdleReturnGrip(null);
         }
         public async Task<Object> getBatteryWarningThreshold()
         {
-            dynamic varval = await this.libInstance.getBatteryWarningThreshold(null);
-            return varval;
+            return await this.libInstance.getBatteryWarningThreshold(null);
         }
         public async Task<Object> getSoftPincerOverrideForce()
         {
-            dynamic varval = await this.libInstance.getSoftPincerOverrideForce(null);
-            return varval;
+            return await this.libInstance.getSoftPincerOverrideForce(null);
         }
         public async Task<Object> getFutureSpeakerVolume()
         {
-            dynamic varval = await this.libInstance.getFutureSpeakerVolume(null);
-            return varval;
+            return await this.libInstance.getFutureSpeakerVolume(null);
         }
         #endregion
 

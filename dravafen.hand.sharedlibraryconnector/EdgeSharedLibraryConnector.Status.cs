@@ -8,23 +8,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<string> GetUpTime()
         {
-            dynamic result = await libInstance.getUpTime(null);
-
-            return result.ToString();
+            return (await libInstance.getUpTime(null)).ToString();
         }
 
         public async Task<string> GetCPUTemperature()
         {
-            dynamic thermals = await libInstance.getCPUTemperature(null);
-
-            return thermals.ToString();
+            return (await libInstance.getCPUTemperature(null)).ToString();
         }
 
         public async Task<string> GetUpgradeStatus()
         {
-            dynamic upgradeStatus = await libInstance.getUpgradeStatus(null);
-
-            return upgradeStatus.ToString();
+            return (await libInstance.getUpgradeStatus(null)).ToString();
         }
 		
     }

@@ -15,20 +15,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<object> getGlobalIdleReturnTimer()
         {
-            object result = await libInstance.getGlobalIdleReturnTimer(null);
-            return result;
+            return await libInstance.getGlobalIdleReturnTimer(null);
         }
 
         public async Task<object> getCPUTemperatureThreshold()
         {
-            object result = await libInstance.getCPUTemperatureThreshold(null);
-            return result;
+            return await libInstance.getCPUTemperatureThreshold(null);
         }
 
         public async Task<object> getCPUHumidityThreshold()
         {
-            object result = await libInstance.getCPUHumidityThreshold(null);
-            return result;
+            return await libInstance.getCPUHumidityThreshold(null);
         }
 
     }

@@ -11,20 +11,17 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<string> getThumbCloseCounter()
         {
-            var result = await libInstance.getThumbCloseCounter(null);
-            return result.ToString();
+            return (await libInstance.getThumbCloseCounter(null)).ToString();
         }
 
         public async Task<string> getThumbToRotationCounter()
         {
-            var result = await libInstance.getThumbToRotationCounter(null);
-            return result.ToString();
+            return (await libInstance.getThumbToRotationCounter(null)).ToString();
         }
 
         public async Task<string> getWristRotationCounter()
         {
-            var result = await libInstance.getWristRotationCounter(null);
-            return result.ToString();
+            return (await libInstance.getWristRotationCounter(null)).ToString();
         }
     }
 }

@@ -17,8 +17,7 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async Task<string> getProductID()
         {
-            object productId = await libInstance.getProductID(null);
-            return productId.ToString();
+            return (await libInstance.getProductID(null)).ToString();
         }
 
         public async Task<string> getMotorController1Version()
