@@ -426,7 +426,7 @@ namespace dravafen.hand.Tests
             await dismissed;
 
             // the program shows each code it raises (1 upgrade file, 2 no reply, 3 backup) with its strings
-            string strings = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../../004_JalmeVan/Properties/Resources.resx"));
+            string strings = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../../dravafen.hand.ui.win/Properties/Resources.resx"));
             foreach (int code in new[] { 1, 2, 3 })
             {
                 Assert.Contains($"<data name=\"Error{code:0000}Title\"", strings);
