@@ -10,21 +10,19 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<object> AssignGripToButton(int buttonIndex,int slotIndex,int gripId)
         {
-            dynamic x = libInstance.AssignGripToButton(new
+            await libInstance.AssignGripToButton(new
             {
                 buttonIndex = buttonIndex,
                 slotIndex = slotIndex,
                 gripId = gripId
             });
-            await x;
             return null;
         }
         public async Task<object> StopAll()
         {
             if (libInstance != null)
             {
-                var x = libInstance.AllMotorsAndNetworkStop(null);
-                await x;
+                await libInstance.AllMotorsAndNetworkStop(null);
             }
             return null;
         }
@@ -32,15 +30,13 @@ namespace dravafen.hand.sharedlibraryconnector
         {
             if ( libInstance != null )
             {
-                var x = libInstance.GetAllGames(null);
-                return await x;
+                return await libInstance.GetAllGames(null);
             }
             return new { };
         }
         public async Task<byte[]> ExportConfiguration()
         {
-            var x = libInstance.ExportConfiguration(null);
-            return (byte[])await x;
+            return (byte[])await libInstance.ExportConfiguration(null);
         }
         public async Task MirrorSlotTransfer(int index)
         {
@@ -52,13 +48,11 @@ namespace dravafen.hand.sharedlibraryconnector
         }
         public async Task ImportSaveInformation(string data)
         {
-            var xc = libInstance.ImportConfiguration(data);
-            await xc;
+            await libInstance.ImportConfiguration(data);
         }
         public async Task<object> KeepAlive()
         {
-            dynamic x = libInstance.KeepAlive(null);
-            await x;
+            await libInstance.KeepAlive(null);
             return null;
         }
         public async Task RemapGrips()
@@ -67,36 +61,32 @@ namespace dravafen.hand.sharedlibraryconnector
         }
         public async Task TriggerHapticFeedbackEscapeSlip()
         {
-            dynamic x = libInstance.TriggerHapticFeedbackEscapeSlip(null);
-            await x;
+            await libInstance.TriggerHapticFeedbackEscapeSlip(null);
             return;
         }
         public async Task TriggerHapticFeedbackOverpower()
         {
-            dynamic x = libInstance.TriggerHapticFeedbackOverpower(null);
-            await x;
+            await libInstance.TriggerHapticFeedbackOverpower(null);
             return;
         }
 
         public async Task TriggerHapticFeedbackPull(int duration,int strength)
         {
-            dynamic x = libInstance.TriggerHapticFeedbackPull(new
+            await libInstance.TriggerHapticFeedbackPull(new
             {
                 duration=duration,
                 force=strength
             });
-            await x;
             return;
         }
 
         public async Task TriggerHapticFeedbackPush(int duration,int strength)
         {
-            dynamic x = libInstance.TriggerHapticFeedbackPush(new
+            await libInstance.TriggerHapticFeedbackPush(new
             {
                 duration=duration,
                 force=strength
             });
-            await x;
             return;
         }
 

@@ -10,26 +10,26 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public void setCustomMiddleOpenPosition(int position)
         {
-            ((dynamic)libInstance).setCustomMiddleOpenPosition(position);
+            libInstance.setCustomMiddleOpenPosition(position);
         }
 
         public void setCustomRingOpenPosition(int position)
         {
-            ((dynamic)libInstance).setCustomRingOpenPosition(position);
+            libInstance.setCustomRingOpenPosition(position);
         }
 
         public void setCustomPinkyOpenPosition(int position)
         {
-            ((dynamic)libInstance).setCustomPinkyOpenPosition(position);
+            libInstance.setCustomPinkyOpenPosition(position);
         }
         public void setCustomThumbOpenPosition(int position)
         {
-            ((dynamic)libInstance).setCustomThumbOpenPosition(position);
+            libInstance.setCustomThumbOpenPosition(position);
         }
 
         public void setCustomThumbLateralRotation(int position)
         {
-            ((dynamic)libInstance).setCustomThumbLateralRotation(position);
+            libInstance.setCustomThumbLateralRotation(position);
         }
         #endregion
 
@@ -37,31 +37,31 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public void setCustomIndexClosedPosition(int position)
         {
-            ((dynamic)libInstance).setCustomIndexClosedPosition(position);
+            libInstance.setCustomIndexClosedPosition(position);
         }
 
         public void setCustomMiddleClosedPosition(int position)
         {
-            ((dynamic)libInstance).setCustomMiddleClosedPosition(position);
+            libInstance.setCustomMiddleClosedPosition(position);
         }
         public void setCustomRingClosedPosition(int position)
         {
-            ((dynamic)libInstance).setCustomRingClosedPosition(position);
+            libInstance.setCustomRingClosedPosition(position);
         }
 
         public void setCustomPinkyClosedPosition(int position)
         {
-            ((dynamic)libInstance).setCustomPinkyClosedPosition(position);
+            libInstance.setCustomPinkyClosedPosition(position);
         }
 
         public void setCustomThumbClosedPosition(int position)
         {
-            ((dynamic)libInstance).setCustomThumbClosedPosition(position);
+            libInstance.setCustomThumbClosedPosition(position);
         }
 
         public void setCustomThumbOppositionRotation(int position)
         {
-            ((dynamic)libInstance).setCustomThumbOppositionRotation(position);
+            libInstance.setCustomThumbOppositionRotation(position);
         }
 
         #endregion
@@ -70,31 +70,31 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public void setCustomIndexFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomIndexFineControl(val);
+            libInstance.setCustomIndexFineControl(val);
         }
 
         public void setCustomMiddleFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomMiddleFineControl(val);
+            libInstance.setCustomMiddleFineControl(val);
         }
         public void setCustomRingFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomRingFineControl(val);
+            libInstance.setCustomRingFineControl(val);
         }
 
         public void setCustomPinkyFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomPinkyFineControl(val);
+            libInstance.setCustomPinkyFineControl(val);
         }
 
         public void setCustomThumbFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomThumbFineControl(val);
+            libInstance.setCustomThumbFineControl(val);
         }
 
         public void setCustomThumbLatFineControl(bool val)
         {
-            ((dynamic)libInstance).setCustomThumbLatFineControl(val);
+            libInstance.setCustomThumbLatFineControl(val);
         }
 
         #endregion
@@ -103,27 +103,27 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public void setCustomIndexMustHoldToClose(bool val)
         {
-            ((dynamic)libInstance).setCustomIndexMustHoldToClose(val);
+            libInstance.setCustomIndexMustHoldToClose(val);
         }
 
         public void setCustomMiddleMustHoldToClose(bool val)
         {
-            ((dynamic)libInstance).setCustomMiddleMustHoldToClose(val);
+            libInstance.setCustomMiddleMustHoldToClose(val);
         }
 
         public void setCustomRingMustHoldToClose(bool val)
         {
-            ((dynamic)libInstance).setCustomRingMustHoldToClose(val);
+            libInstance.setCustomRingMustHoldToClose(val);
         }
 
         public void setCustomPinkyMustHoldToClose(bool val)
         {
-            ((dynamic)libInstance).setCustomPinkyMustHoldToClose(val);
+            libInstance.setCustomPinkyMustHoldToClose(val);
         }
 
         public void setCustomThumbMustHoldToClose(bool val)
         {
-            ((dynamic)libInstance).setCustomThumbMustHoldToClose(val);
+            libInstance.setCustomThumbMustHoldToClose(val);
         }
         #endregion
 

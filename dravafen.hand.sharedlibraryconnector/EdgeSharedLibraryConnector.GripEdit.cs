@@ -16,23 +16,18 @@ namespace dravafen.hand.sharedlibraryconnector
     {
         public async Task<string> GetFirmwareVersion()
         {
-            var taskGetFirmwareVersion = libInstance.getFirmwareVersion(null);
-            var firmwareVersion = await taskGetFirmwareVersion;
-            return firmwareVersion.ToString();
+            return (await libInstance.getFirmwareVersion(null)).ToString();
         }
 
         public async void BeginGripEdit(int gripId)
         {
-            var taskBeginEditGrip = libInstance.beginCustomGripEdit(gripId);
-            await taskBeginEditGrip;
+            await libInstance.beginCustomGripEdit(gripId);
             EditingGripStarted?.Invoke(null, new IntEventArgs { Value = gripId });
         }
 
         public async Task<dynamic> GetCustomGrip(int gripId)
         {
-            var taskGetCustomGrip = libInstance.getCustomGripWithId(gripId);
-            var customGrip = await taskGetCustomGrip;
-            return customGrip;
+            return await libInstance.getCustomGripWithId(gripId);
         }
     }
 }

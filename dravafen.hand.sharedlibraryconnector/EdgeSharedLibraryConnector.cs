@@ -98,7 +98,6 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public async void Init()
         {
-            DateTime dt = DateTime.Now;
             var libRoot = AppDomain.CurrentDomain.BaseDirectory + @"/jslib";
             var edge = Edge.Func(
                 new SharedLibraryBuilder()
@@ -117,7 +116,6 @@ namespace dravafen.hand.sharedlibraryconnector
             }
 
             this.Loaded = true;
-            TimeSpan ts = DateTime.Now.Subtract(dt);
         }
 
         #endregion
@@ -167,8 +165,7 @@ namespace dravafen.hand.sharedlibraryconnector
 
         public Task<dynamic> GetGripsForButton(int buttonPosition)
         {
-            dynamic grips = libInstance.GetGripsForButton(new { buttonPosition });
-            return grips;
+            return libInstance.GetGripsForButton(new { buttonPosition });
         }
 
         #endregion

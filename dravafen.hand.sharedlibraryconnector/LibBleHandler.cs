@@ -115,14 +115,12 @@ namespace dravafen.hand.sharedlibraryconnector
 
             this.StartScan = new Func<object, Task<object>>(async (arg) => {
                 Trace(1, FuncPos.Entry, "CB:LibBleHandler::StartScan()");
-                int returnValue = 0;
-
                 string macAddress = (string)arg;
-                returnValue = ConnectToHand(macAddress) ? 1 : 0;
+                bool returnValue = ConnectToHand(macAddress);
 
 
                 Trace(1, FuncPos.Exit, "CB:LibBleHandler::StartScan()");
-                return returnValue != 0;
+                return returnValue;
             });
 
             this.StopScan = new Func<object, Task<object>>(async (arg) => {
@@ -145,9 +143,7 @@ namespace dravafen.hand.sharedlibraryconnector
                 Trace(1, FuncPos.Entry, "CB:LibBleHandler::Write()");
 
                 byte[] argBytes = (byte[])arg;
-                bool retVal = false;
-
-                retVal = Write2(ref argBytes);
+                bool retVal = Write2(ref argBytes);
 
                 Trace(1, FuncPos.Exit, "CB:LibBleHandler::Write()");
                 return retVal;

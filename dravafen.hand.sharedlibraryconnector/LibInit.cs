@@ -17,9 +17,9 @@ namespace dravafen.hand.sharedlibraryconnector
 
 
 
-        public LibInit(EdgeSharedLibraryConnector i)
+        public LibInit(EdgeSharedLibraryConnector connector)
         {
-            EventHandler = new LibEventHandler(i);
+            EventHandler = new LibEventHandler(connector);
             BLEModule = new LibBleHandler();
             FileHandler = new LibFileHandler();
         }
