@@ -784,7 +784,7 @@ namespace dravafen.hand.ui.win
             NavigateToView(ViewNames.home);
             EnableUserInterface(false);
 
-            BLE_tests();
+            AskForDongleIfMissing();
 
             // After the interface is loaded, try to connect to the hand
             ShowConnect();
@@ -985,7 +985,7 @@ namespace dravafen.hand.ui.win
 
         }
 
-        private void BLE_tests()
+        private void AskForDongleIfMissing()
         {
             if (HandInterface.BlueGigaBlePresent() == true)
             {

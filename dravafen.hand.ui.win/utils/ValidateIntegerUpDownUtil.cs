@@ -13,9 +13,7 @@ namespace dravafen.hand.ui.win.utils
             }
             else
             {
-                IntegerUpDown myIUD = sender;
-
-                myIUD.Value = myIUD.Value - (myIUD.Value % myIUD.Increment);
+                sender.Value = sender.Value - (sender.Value % sender.Increment);
             }
         }
     }

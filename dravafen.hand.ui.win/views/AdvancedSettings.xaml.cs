@@ -142,7 +142,7 @@ namespace dravafen.hand.ui.win.views
             if (!IsLoading)
             {
        
-                HandInterface.setSwapChannelAB(cbSwapSensors.SelectedIndex == 0 ? true : false);
+                HandInterface.setSwapChannelAB(cbSwapSensors.SelectedIndex == 0);
        
 
             }
