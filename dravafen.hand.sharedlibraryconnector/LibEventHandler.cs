@@ -43,9 +43,9 @@ namespace dravafen.hand.sharedlibraryconnector
         public Func<object, object> AutoSaveEnabled { get; set; }
         public Func<object, object> AutoSaveDisabled { get; set; }
 
-        public LibEventHandler(EdgeSharedLibraryConnector i)
+        public LibEventHandler(EdgeSharedLibraryConnector connector)
         {
-            this.LibConnector = i;
+            this.LibConnector = connector;
             debug = new Func<object, Task<object>>(async (message) =>
             {
                 logger.Debug(message);

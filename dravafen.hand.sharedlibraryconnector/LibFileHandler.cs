@@ -36,8 +36,7 @@ namespace dravafen.hand.sharedlibraryconnector
 
                     foreach (string name in isoStore.GetFileNames(args.storeName + "/*"))
                     {
-                        string n = name;
-                        list.Add(n);
+                        list.Add(name);
                     }
 
                     if( list.Count == 0) { 
