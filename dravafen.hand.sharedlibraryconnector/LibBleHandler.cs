@@ -106,11 +106,11 @@ namespace dravafen.hand.sharedlibraryconnector
             ConnectionRetryTimer.AutoReset = false;
 
             DisconnectTimer.Elapsed += DisconnectTimer_Elapsed;
-            DisconnectTimer.Interval = 500;
+            DisconnectTimer.Interval = TimeoutMs;
             DisconnectTimer.AutoReset = false;
 
             AtTimer.Elapsed += AtTimer_Elapsed;
-            AtTimer.Interval = 1000;
+            AtTimer.Interval = SCAN_FOR_HANDS_TIMER_PERIOD;
             AtTimer.AutoReset = false;
 
             this.StartScan = new Func<object, Task<object>>(async (arg) => {
